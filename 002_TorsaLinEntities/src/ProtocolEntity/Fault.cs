@@ -1,0 +1,24 @@
+using System;
+
+namespace TorsaLin.Entities.ProtocolEntity
+{
+    public struct Fault
+    {
+        /// <summary>
+        /// 故障事件标识
+        /// </summary>
+        public byte EventFlag;
+        /// <summary>
+        /// 故障开始时间
+        /// </summary>
+        public DateTime BeginTime;
+        /// <summary>
+        /// 故障解除时间
+        /// </summary>
+        public DateTime EndlessTime;
+        /// <summary>
+        /// 故障的字典值
+        /// </summary>
+        public string FaultCode;
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace TorsaLin.Entities.ProtocolEntity
+{
+    /// <summary>
+    /// 服务器域名或IP
+    /// </summary>
+    public struct ServerDomain
+    {
+        /// <summary>
+        /// 服务器端口
+        /// </summary>
+        public Int32 Port;
+        /// <summary>
+        /// 服务器域名
+        /// </summary>
+        public String Domin;
+    }
+}

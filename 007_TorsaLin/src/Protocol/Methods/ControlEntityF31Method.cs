@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using TorsaLin.Utilities.Protocol;
+using TorsaLin.Entities.UnitEntities;
+
+namespace TorsaLin.Protocol.Methods
+{
+    /// <summary>
+    /// 删除卡上文件或目录录制控制。
+    /// </summary>
+    public class ControlEntityF31Method : IUnitMethod
+    {
+        #region IUnitMethod 成员
+        private byte _afn = 0x05;
+        /// <summary>
+        /// AFN
+        /// </summary>
+        public byte AFN
+        {
+            get
+            {
+                return _afn;
+            }
+            set
+            {
+                _afn = value;
+            }
+        }
+
+        private ushort _fn = 0x0340;
+        /// <summary>
+        /// FN
+        /// </summary>
+        public ushort FN
+        {
+            get
+            {
+                return _fn;
+            }
+            set
+            {
+                _fn = value;
+            }
+        }
+
+        private static String summary = String.Empty;
+        /// <summary>
+        /// 版本
+        /// </summary>
+        public Int32 Ver
+        {
+            get { return 0; }
+        }
+
+        /// <summary>
+        /// 摘要
+        /// </summary>
+        public String Summary
+        {
+            get { return summary; }
+        }
+
+        /// <summary>
+        /// 组实体信息。
+        /// </summary>
+        /// <param name="entity">实体。</param>
+        /// <returns>实体对应的二进制数据。</returns>
+        public Byte[] GetBuffer(IUnitEntity entity)
+        {
+            ControlEntityF31 coreEntity = (ControlEntityF31)entity;
+            List<Byte> buff = new List<Byte>();
+            buff.AddRange(BitConverter.GetBytes(entity.FN));
+            Byte[] buffFileOrDirectory = Encoding.GetEncoding("gb2312").GetBytes(coreEntity.FileOrDirectory);
+            buff.Add((Byte)buffFileOrDirectory.Length);
+            buff.AddRange(buffFileOrDirectory);
+            Byte[] result = buff.ToArray();
+            buff.Clear();
+            return result;
+        }
+
+        /// <summary>
+        /// 将数据流拆分成实体对象。
+        /// </summary>
+        /// <param name="buff">二进制数据流。</param>
+        /// <param name="offset">数据流偏移量。</param>
+        /// <param name="surplusDataLength">剩余数据长度。</param>
+        /// <param name="entity">实体对象。</param>
+        /// <returns>拆分完成的实体对象。</returns>
+        public IUnitEntity Decompose(Byte[] buff, ref Int32 offset, Int32 surplusDataLength, IUnitEntity entity = null)
+        {
+            ControlEntityF31 coreEntity;
+            if (entity == null)
+                coreEntity = new ControlEntityF31() { AFN = this.AFN, FN = this.FN };
+            else
+                coreEntity = (ControlEntityF31)entity;
+            Byte lengthFileName = buff[offset];
+            offset = offset + 1;
+            coreEntity.FileOrDirectory = Encoding.GetEncoding("gb2312").GetString(buff, offset, lengthFileName);
+            offset = offset + lengthFileName;
+            return coreEntity;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,77 @@
+using TorsaLin.Entities.UnitEntities;
+using TorsaLin.Utilities.Protocol;
+using TorsaLin.Utilities.Protocol.Attributes;
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+
+namespace TorsaLin.Protocol.Methods
+{
+    public class ParamemterQueryEntityF8Method : IUnitMethod
+    {
+        static string summary = String.Empty;
+
+        byte _afn = 0x0A;
+
+        ushort _fn = 0x0080;
+
+        public byte AFN
+        {
+            get
+            {
+                return _afn;
+            }
+            set
+            {
+                _afn = value;
+            }
+        }
+
+        public ushort FN
+        {
+            get
+            {
+                return _fn;
+            }
+            set
+            {
+                _fn = value;
+            }
+        }
+
+        public int Ver
+        {
+            get { return 0; }
+        }
+
+        public string Summary
+        {
+            get { return summary; }
+        }
+
+        public byte[] GetBuffer(IUnitEntity entity)
+        {
+            ParameterEntityF8 temEntity = (ParameterEntityF8)entity;
+            List<byte> tempList = new List<byte>();
+            tempList.AddRange(BitConverter.GetBytes(temEntity.FN));
+            byte[] result = tempList.ToArray();
+            tempList.Clear();
+            return result;
+        }
+
+        public IUnitEntity Decompose(byte[] buff, ref int offset, int surplusDataLength, IUnitEntity entity = null)
+        {
+            ParameterEntityF8 tempEntity = entity == null ? new ParameterEntityF8() { AFN = this.AFN, FN = this.FN } : (ParameterEntityF8)entity;
+            if (offset + 1 >= buff.Length)
+            {
+                return null;
+            }
+            tempEntity.DormancyMode = buff[offset];
+            offset += 1;
+            return tempEntity;
+        }
+    }
+}

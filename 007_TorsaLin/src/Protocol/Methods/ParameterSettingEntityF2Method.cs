@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using TorsaLin.Utilities.Protocol;
+using TorsaLin.Entities.UnitEntities;
+
+namespace TorsaLin.Protocol.Methods
+{
+    /// <summary>
+    /// 设置通信协议。
+    /// </summary>
+    public class ParameterSettingEntityF2Method : IUnitMethod
+    {
+        #region IUnitMethod 成员
+        private byte _afn = 0x04;
+        /// <summary>
+        /// AFN
+        /// </summary>
+        public byte AFN
+        {
+            get
+            {
+                return _afn;
+            }
+            set
+            {
+                _afn = value;
+            }
+        }
+
+        private ushort _fn = 0x0002;
+        /// <summary>
+        /// FN
+        /// </summary>
+        public ushort FN
+        {
+            get
+            {
+                return _fn;
+            }
+            set
+            {
+                _fn = value;
+            }
+        }
+
+        private static String summary = String.Empty;
+        /// <summary>
+        /// 版本
+        /// </summary>
+        public Int32 Ver
+        {
+            get { return 0; }
+        }
+
+        /// <summary>
+        /// 摘要
+        /// </summary>
+        public String Summary
+        {
+            get { return summary; }
+        }
+
+        /// <summary>
+        /// 组实体信息。
+        /// </summary>
+        /// <param name="entity">实体。</param>
+        /// <returns>实体对应的二进制数据。</returns>
+        public Byte[] GetBuffer(IUnitEntity entity)
+        {
+            ParameterEntityF2 coreEntity = (ParameterEntityF2)entity;
+            List<Byte> buff = new List<Byte>();
+            buff.AddRange(BitConverter.GetBytes(entity.FN));
+            Byte[] bDomin = Encoding.ASCII.GetBytes(coreEntity.ServerDomain.Domin);
+            buff.Add((Byte)bDomin.Length);
+            buff.AddRange(bDomin);
+            buff.AddRange(BitConverter.GetBytes(coreEntity.ServerDomain.Port));
+            Byte[] result = buff.ToArray();
+            buff.Clear();
+            return result;
+        }
+
+        /// <summary>
+        /// 将数据流拆分成实体对象。
+        /// </summary>
+        /// <param name="buff">二进制数据流。</param>
+        /// <param name="offset">数据流偏移量。</param>
+        /// <param name="surplusDataLength">剩余数据长度。</param>
+        /// <param name="entity">实体对象。</param>
+        /// <returns>拆分完成的实体对象。</returns>
+        public IUnitEntity Decompose(Byte[] buff, ref Int32 offset, Int32 surplusDataLength, IUnitEntity entity = null)
+        {
+            ParameterEntityF2 coreEntity;
+            if (entity == null)
+                coreEntity = new ParameterEntityF2();
+            else
+                coreEntity = (ParameterEntityF2)entity;
+            Byte domainLength = buff[offset];
+            offset = offset + 1;
+            coreEntity.ServerDomain.Domin = Encoding.ASCII.GetString(buff, offset, domainLength);
+            offset = offset + domainLength;
+            coreEntity.ServerDomain.Port = BitConverter.ToUInt16(buff, offset);
+            offset = offset + 2;
+            return coreEntity;
+        }
+
+        #endregion
+    }
+}

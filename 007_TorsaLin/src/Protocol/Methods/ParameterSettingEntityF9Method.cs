@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using TorsaLin.Utilities.Protocol;
+using TorsaLin.Entities.UnitEntities;
+
+namespace TorsaLin.Protocol.Methods
+{
+    /// <summary>
+    /// 设置车辆状态量自动上报系统的速度阀值。
+    /// </summary>
+    public class ParameterSettingEntityF9Method : IUnitMethod
+    {
+        #region IUnitMethod 成员
+        private byte _afn = 0x04;
+        /// <summary>
+        /// AFN
+        /// </summary>
+        public byte AFN
+        {
+            get
+            {
+                return _afn;
+            }
+            set
+            {
+                _afn = value;
+            }
+        }
+
+        private ushort _fn = 0x0101;
+        /// <summary>
+        /// FN
+        /// </summary>
+        public ushort FN
+        {
+            get
+            {
+                return _fn;
+            }
+            set
+            {
+                _fn = value;
+            }
+        }
+
+        private static String summary = String.Empty;
+        /// <summary>
+        /// 版本
+        /// </summary>
+        public Int32 Ver
+        {
+            get { return 0; }
+        }
+
+        /// <summary>
+        /// 摘要
+        /// </summary>
+        public String Summary
+        {
+            get { return summary; }
+        }
+
+        /// <summary>
+        /// 组实体信息。
+        /// </summary>
+        /// <param name="entity">实体。</param>
+        /// <returns>实体对应的二进制数据。</returns>
+        public Byte[] GetBuffer(IUnitEntity entity)
+        {
+            ParameterEntityF9 coreEntity = (ParameterEntityF9)entity;
+            List<Byte> buff = new List<Byte>();
+            buff.AddRange(BitConverter.GetBytes(entity.FN));
+
+            Int32 maxSpead = coreEntity.MaxSpead;
+
+            Int32 ovr = (maxSpead / 100) & 0xF;
+
+            Int32 ov2r = ((maxSpead % 100) / 10) & 0xF;
+            Int32 ovr4 = ((maxSpead % 100) % 10) & 0xF;
+            ov2r = (ov2r << 4) | (ovr4);
+
+            buff.Add((Byte)ovr);
+            buff.Add((Byte)ov2r);
+            Byte[] result = buff.ToArray();
+            buff.Clear();
+            return result;
+        }
+
+        /// <summary>
+        /// 将数据流拆分成实体对象。
+        /// </summary>
+        /// <param name="buff">二进制数据流。</param>
+        /// <param name="offset">数据流偏移量。</param>
+        /// <param name="surplusDataLength">剩余数据长度。</param>
+        /// <param name="entity">实体对象。</param>
+        /// <returns>拆分完成的实体对象。</returns>
+        public IUnitEntity Decompose(Byte[] buff, ref Int32 offset, Int32 surplusDataLength, IUnitEntity entity = null)
+        {
+            ParameterEntityF9 coreEntity;
+            if (entity == null)
+                coreEntity = new ParameterEntityF9();
+            else
+                coreEntity = (ParameterEntityF9)entity;
+
+            Byte ovr = buff[offset];
+            offset = offset + 1;
+            Byte ov2r = buff[offset];
+            offset = offset + 1;
+            Int32 ovr0 = Int32.Parse(ovr.ToString("X2")) * 100;
+            Int32 ovr4 = Int32.Parse(ov2r.ToString("X2"));
+            coreEntity.MaxSpead = ovr0 + ovr4;
+
+            return coreEntity;
+        }
+        #endregion
+    }
+}

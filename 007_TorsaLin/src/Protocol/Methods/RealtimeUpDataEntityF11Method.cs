@@ -1,0 +1,82 @@
+using TorsaLin.Entities.UnitEntities;
+using TorsaLin.Utilities.ExceptionHandling;
+using TorsaLin.Utilities.Protocol;
+using TorsaLin.Utilities.Protocol.Attributes;
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace TorsaLin.Protocol.Methods
+{
+    public class RealtimeUpDataEntityF11Method : IUnitMethod
+    {
+        static string summary = String.Empty;
+
+        byte _afn = 0x0C;
+
+        ushort _fn = 0x0104;
+
+        readonly ConvertHelper convertHepler = new ConvertHelper();
+
+        public byte AFN
+        {
+            get
+            {
+                return _afn;
+            }
+            set
+            {
+                _afn = value;
+            }
+        }
+
+        public ushort FN
+        {
+            get
+            {
+                return _fn;
+            }
+            set
+            {
+                _fn = value;
+            }
+        }
+
+        public int Ver
+        {
+            get { return 0; }
+        }
+
+        public string Summary
+        {
+            get { return summary; }
+        }
+
+        public byte[] GetBuffer(IUnitEntity entity)
+        {
+            RealtimeUpDataEntityF11 tempEntity = (RealtimeUpDataEntityF11)entity;
+            List<byte> tempList = new List<byte>();
+            tempList.AddRange(BitConverter.GetBytes(tempEntity.FN));
+            byte[] result = tempList.ToArray();
+            tempList.Clear();
+            return result;
+        }
+
+        public IUnitEntity Decompose(byte[] buff, ref int offset, int surplusDataLength, IUnitEntity entity = null)
+        {
+            RealtimeUpDataEntityF11 tempEntity = entity == null ? new RealtimeUpDataEntityF11() : (RealtimeUpDataEntityF11)entity;
+            if (buff.Length < offset + 2)
+            {
+                return null;
+            }
+            byte[] tempData = new byte[2];
+            Buffer.BlockCopy(buff, offset, tempData, 0, 2);
+            offset += 2;
+            convertHepler.Terminal_CIR_Temp(tempData, ref tempEntity);
+
+            return tempEntity;
+        }
+    }
+}

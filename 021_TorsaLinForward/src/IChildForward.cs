@@ -1,0 +1,7 @@
+namespace TorsaLin.Forward
+{
+    public interface IChildForward
+    {
+        byte ChildCmd { get; }
+    }
+}

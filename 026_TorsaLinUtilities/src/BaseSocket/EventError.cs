@@ -1,0 +1,8 @@
+namespace TorsaLin.Utilities.BaseSocket
+{
+    public enum EventError
+    {
+        Success = 1,
+        Failed = 2
+    }
+}
