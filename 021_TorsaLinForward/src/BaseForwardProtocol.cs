@@ -1,4 +1,3 @@
-using TorsaLin.Forward.Utilities;
 
 namespace TorsaLin.Forward
 {

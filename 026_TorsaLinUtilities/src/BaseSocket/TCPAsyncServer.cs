@@ -197,7 +197,7 @@ namespace TorsaLin.Utilities.BaseSocket
                             {
                                 if (e.AcceptSocket.RemoteEndPoint != null)
                                 {
-                                    clients.Add(e.AcceptSocket.RemoteEndPoint.ToString(), e);
+                                    clients.Add(e.AcceptSocket.RemoteEndPoint.ToString(), receiveArgs);
                                     Interlocked.Increment(ref currentConnectionCount);
                                 }
                             }

@@ -136,6 +136,11 @@ namespace TorsaLin.Utilities.Extension
             return string.Empty;
         }
 
+        public static string ReadStringUTF8(this byte[] message, ref int index, int contentLenByte = 1)
+        {
+            return Encoding.UTF8.GetString(message.ReadBytesContainsLength(ref index, contentLenByte));
+        }
+
         public static string ReadGBK(this byte[] message, ref int index, int contentLen = 0)
         {
             var bytes = message.ReadBytes(ref index, contentLen);

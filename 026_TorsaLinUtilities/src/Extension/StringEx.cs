@@ -19,5 +19,10 @@ namespace TorsaLin.Utilities.Extension
             return returnBytes;
         }
 
+        public static byte[] ToGBK(this string s)
+        {
+            return System.Text.Encoding.GetEncoding("GBK").GetBytes(s);
+        }
+
     }
 }
