@@ -72,8 +72,9 @@ namespace TorsaLin.Tests
             var doWork = typeof(ThreadManager).GetMethod("DoWork", BindingFlags.Instance | BindingFlags.NonPublic);
             var check = new Thread(() => doWork.Invoke(ThreadManager.Instance, null)) { IsBackground = true };
             check.Start();
-            SpinWait.SpinUntil(() => Volatile.Read(ref runs) == 2, 5000);
-            Assert.Equal(2, runs);
+            // 单例自己的检查线程也可能同时检查一次，所以至少重新运行一次
+            SpinWait.SpinUntil(() => Volatile.Read(ref runs) >= 2, 5000);
+            Assert.True(runs >= 2);
             Assert.Contains(task, ThreadManager.Instance.StopedTask);
         }
     }

@@ -82,8 +82,8 @@ namespace TorsaLin.Entities.UnitEntities
                 if(codeLength>=5)
                 {
                     Array.Copy(buff, idx, faultBuff, 0, 5);
-                    entities[i].FMI = (faultBuff[2] >> 5) * 65536 + faultBuff[1] * 256 + faultBuff[0];
-                    entities[i].SPN = (faultBuff[2] & 0x1f);
+                    entities[i].SPN = (faultBuff[2] >> 5) * 65536 + faultBuff[1] * 256 + faultBuff[0];
+                    entities[i].FMI = (faultBuff[2] & 0x1f);
                     entities[i].SA = faultBuff[4];
                     entities[i].FaultCode = BitConverter.ToString(faultBuff).Replace("-",string.Empty);
                 }

@@ -50,7 +50,7 @@ namespace TorsaLin.Entities.UnitEntities
                 ety = (VehicleFaultEntityF3)entity;
             }
 
-            ety.Status = buff[offset];
+            ety.Status = BitConverter.ToUInt32(buff, offset);
             offset += 4;
             return ety;
         }

@@ -64,7 +64,11 @@ namespace TorsaLin.Protocol.Methods
             ParameterEntityF12 fnObj;
             if (entity == null)
             {
-                fnObj = new ParameterEntityF12();
+                fnObj = new ParameterEntityF12()
+                {
+                    AFN = this.AFN,
+                    FN = this.FN,
+                };
             }
             else
             {

@@ -1,7 +1,5 @@
 using TorsaLin.Entities.UnitEntities;
-using TorsaLin.Utilities.ExceptionHandling;
 using TorsaLin.Utilities.Protocol;
-using TorsaLin.Utilities.Protocol.Attributes;
 
 using System;
 using System.Collections.Generic;

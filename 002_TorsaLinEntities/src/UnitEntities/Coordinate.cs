@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace TorsaLin.Entities.ProtocolEntity
+namespace TorsaLin.Entities.UnitEntities
 {
     /// <summary>
     /// 经纬度坐标

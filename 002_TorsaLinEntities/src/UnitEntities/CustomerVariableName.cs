@@ -2,7 +2,7 @@ using System;
 using TorsaLin.Utilities;
 using System.Globalization;
 
-namespace TorsaLin.Entities.ProtocolEntity
+namespace TorsaLin.Entities.UnitEntities
 {
     /// <summary>
     /// 变量名

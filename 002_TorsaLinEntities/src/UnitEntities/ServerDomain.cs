@@ -1,6 +1,6 @@
 using System;
 
-namespace TorsaLin.Entities.ProtocolEntity
+namespace TorsaLin.Entities.UnitEntities
 {
     /// <summary>
     /// 服务器域名或IP
@@ -10,7 +10,7 @@ namespace TorsaLin.Entities.ProtocolEntity
         /// <summary>
         /// 服务器端口
         /// </summary>
-        public Int32 Port;
+        public UInt16 Port;
         /// <summary>
         /// 服务器域名
         /// </summary>

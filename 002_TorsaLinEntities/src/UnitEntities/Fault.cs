@@ -1,6 +1,6 @@
 using System;
 
-namespace TorsaLin.Entities.ProtocolEntity
+namespace TorsaLin.Entities.UnitEntities
 {
     public struct Fault
     {
@@ -20,5 +20,17 @@ namespace TorsaLin.Entities.ProtocolEntity
         /// 故障的字典值
         /// </summary>
         public string FaultCode;
+        /// <summary>
+        /// 故障模式标识(FMI)
+        /// </summary>
+        public int FMI;
+        /// <summary>
+        /// 可疑参数编号(SPN)
+        /// </summary>
+        public int SPN;
+        /// <summary>
+        /// 源地址(SA)
+        /// </summary>
+        public int SA;
     }
 }

@@ -1,0 +1,188 @@
+/*
+ * The whole real-time frame (AFN 0x0C) after its units are read: the terminal logic copies the
+ * values of units F1-F21 into it, and the data and forwarding buffers read it from there.
+ * AutoID is taken from the creation time (yyyyMMddHHmmssff).
+ */
+using System;
+using System.Globalization;
+using TorsaLin.Utilities.Protocol;
+
+namespace TorsaLin.Entities.UnitEntities
+{
+    /// <summary> 实时上传数据实体
+    /// </summary>
+    public class RealtimeUpEntity : BaseUdpProtocolEntity
+    {
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public RealtimeUpEntity()
+        {
+            Afn = 0x0c;
+            AutoID = ulong.Parse(DateTime.Now.ToString("yyyyMMddHHmmssff", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary> 自增编号
+        /// </summary>
+        public ulong AutoID { get; set; }
+        /// <summary> 终端自动复位次数
+        /// </summary>
+        public int ResetNumber { get; set; }
+        /// <summary> GPS是否有效定位
+        /// </summary>
+        public int IsGPSPosition { get; set; }
+        /// <summary> CAN总线上是否有数据
+        /// </summary>
+        public int IsCanHasData { get; set; }
+        /// <summary> 主电源是否存在
+        /// </summary>
+        public int IsMainPowerExists { get; set; }
+        /// <summary> 是否是超速
+        /// </summary>
+        public int IsSlopOver { get; set; }
+        /// <summary> 是否是急加速
+        /// </summary>
+        public int IsHypervelocity { get; set; }
+        /// <summary> 行车方向
+        /// </summary>
+        public int Destination { get; set; }
+        /// <summary> 车辆锁车状态
+        /// </summary>
+        public int IsLock { get; set; }
+        /// <summary> 车是否故障
+        /// </summary>
+        public int IsVehicleHasFault { get; set; }
+        /// <summary> 车辆锁车设备状态
+        /// </summary>
+        public int LockCarEquipmentState { get; set; }
+        /// <summary> 终端工作状态
+        /// </summary>
+        public int TerminalState { get; set; }
+        /// <summary> 是否有缓存数据
+        /// </summary>
+        public int IsCache { get; set; }
+        /// <summary> 是否是行车
+        /// </summary>
+        public int IsTravel { get; set; }
+        /// <summary> 是否实时上传数据
+        /// </summary>
+        public int IsRealtimeCoordinate { get; set; }
+        /// <summary> 是否处于休眠状态
+        /// </summary>
+        public int SleepMode { get; set; }
+        /// <summary> 是否试驾
+        /// </summary>
+        public int IsTriedDrive { get; set; }
+        /// <summary> 充电、放电判断
+        /// </summary>
+        public int ChargeDischarge { get; set; }
+        /// <summary> SD卡故障
+        /// </summary>
+        public int SDCardError { get; set; }
+        /// <summary> CAN故障
+        /// </summary>
+        public int CANError { get; set; }
+        /// <summary> GPRS信号场强
+        /// </summary>
+        public int GPRSSignalStrength { get; set; }
+        /// <summary> 开关量
+        /// </summary>
+        public int Switching { get; set; }
+        /// <summary> 报警类型
+        /// </summary>
+        public int AlarmType { get; set; }
+        /// <summary> DBC自定义变量个数
+        /// </summary>
+        public int DBCVariableNameCount { get; set; }
+        /// <summary> 电压1
+        /// </summary>
+        public double Voltage1 { get; set; }
+        /// <summary> 电压2
+        /// </summary>
+        public double Voltage2 { get; set; }
+        /// <summary> 状态参数
+        /// </summary>
+        public long StateParameters { get; set; }
+        /// <summary> 纬度
+        /// </summary>
+        public decimal Latitude { get; set; }
+        /// <summary> 经度
+        /// </summary>
+        public decimal Longitude { get; set; }
+        /// <summary> 海拔
+        /// </summary>
+        public decimal Altitude { get; set; }
+        /// <summary> GPS车速
+        /// </summary>
+        public decimal GPSCarSpeed { get; set; }
+        /// <summary> GPS方向
+        /// </summary>
+        public decimal GPSDirection { get; set; }
+        /// <summary> GPS里程
+        /// </summary>
+        public decimal GPSMileage { get; set; }
+        /// <summary> X方向加速度
+        /// </summary>
+        public decimal AccelerometerX { get; set; }
+        /// <summary> Y方向加速度
+        /// </summary>
+        public decimal AccelerometerY { get; set; }
+        /// <summary> Z方向加速度
+        /// </summary>
+        public decimal AccelerometerZ { get; set; }
+        /// <summary> 终端电路板温度
+        /// </summary>
+        public decimal Terminal_CIR_Temp { get; set; }
+        /// <summary> 报警开始时间
+        /// </summary>
+        public DateTime AlarmBeginTime { get; set; }
+        /// <summary> 状态原始字节
+        /// </summary>
+        public byte[] StatusData { get; set; }
+        /// <summary> GPS原始字节
+        /// </summary>
+        public byte[] GPSData { get; set; }
+        /// <summary> 动力电池数据
+        /// </summary>
+        public byte[] DynamicData { get; set; }
+        /// <summary> 透传内容
+        /// </summary>
+        public byte[] PassthroughContext { get; set; }
+        /// <summary> 透传版本
+        /// </summary>
+        public byte PassthroughVersion { get; set; }
+        /// <summary> 透传模式
+        /// </summary>
+        public byte PassthroughMode { get; set; }
+        /// <summary> 透传序列
+        /// </summary>
+        public byte PassthroughSeq { get; set; }
+        /// <summary> 天线状态
+        /// </summary>
+        public byte AerialStatus { get; set; }
+        /// <summary> 错误码
+        /// </summary>
+        public string ErrorCode { get; set; }
+        /// <summary> 诊断结果
+        /// </summary>
+        public string DiagnosisResult { get; set; }
+        /// <summary> 基站编号
+        /// </summary>
+        public string BaseStationid { get; set; }
+        /// <summary> 司机编号(IC卡)
+        /// </summary>
+        public string Driverid { get; set; }
+        /// <summary> 终端DBC文件MD5
+        /// </summary>
+        public string ClientDBCMD5Value { get; set; }
+        /// <summary> 累计运行时间
+        /// </summary>
+        public ulong TotalRunningTime { get; set; }
+        /// <summary> 动力电池数据是否存在
+        /// </summary>
+        public bool IsHasDynamic { get; set; }
+        /// <summary> 变量值
+        /// </summary>
+        public decimal[] Data { get; set; }
+    }
+}
