@@ -1,5 +1,5 @@
 using TorsaLin.Forward.DBEntity;
-using TorsaLin.Forward.Ulitities;
+using System.Data;
 using Oracle.DataAccess.Client;
 using System;
 using System.Collections.Concurrent;

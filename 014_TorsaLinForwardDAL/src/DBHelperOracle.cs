@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Runtime.Remoting.Messaging;
 using System.Configuration;
 
 using Oracle.DataAccess.Client;
-using Oracle.DataAccess.Types;
 
 namespace TorsaLin.Forward.DAL
 {
