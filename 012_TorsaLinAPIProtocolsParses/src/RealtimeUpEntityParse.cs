@@ -54,8 +54,7 @@ namespace TorsaLin.API.Protocols.Parses
             LastGPSPosition(Snd_Buffer, entity);
             Snd_Buffer.AddRange(BitConverter.GetBytes(entity.TotalRunningTime));
             Expand(Snd_Buffer, entity);
-            Snd_Buffer.Add(0);
-            Snd_Buffer.Add(0x7e);
+            CreateMessageEndless(Entity, ref Snd_Buffer, pos);
             return Snd_Buffer.Escape();
         }
 
@@ -150,7 +149,7 @@ namespace TorsaLin.API.Protocols.Parses
         {
             Snd_Buffer.Add(entity.PassthroughVersion);
             Snd_Buffer.Add(entity.PassthroughSeq);
-            Snd_Buffer.Add(entity.PassthroughSeq);
+            Snd_Buffer.Add(entity.PassthroughMode);
             if (entity.PassthroughContext == null)
             {
                 Snd_Buffer.AddRange(BitConverter.GetBytes((UInt16)0));
@@ -391,7 +390,7 @@ namespace TorsaLin.API.Protocols.Parses
         {
             entity.PassthroughVersion = ReadByte(Message, ref index);
             entity.PassthroughSeq = ReadByte(Message, ref index);
-            entity.PassthroughSeq = ReadByte(Message, ref index);
+            entity.PassthroughMode = ReadByte(Message, ref index);
             entity.PassthroughContext = ReadBytes(Message, ref index, 2);
         }
 

@@ -523,8 +523,12 @@ namespace TorsaLin.API.Protocols.Parses
                     break;
 
                 case 0x000D:
-                case 0x000E:
+                    index = index + 4;
+                    break;
                 case 0x0010:
+                    index = index + 1 + Message[index] + 8;
+                    break;
+                case 0x000E:
                     break;
 
                 default: break;
@@ -555,7 +559,7 @@ namespace TorsaLin.API.Protocols.Parses
 
         public ProtocolUnitEntity Resolve(byte[] Message, ref int index, UInt16 DATA_ITEM, TerminalFirmwareVersion item)
         {
-            item.Version = System.Text.Encoding.UTF8.GetString(Message, index, 8);
+            item.Version = System.Text.Encoding.UTF8.GetString(Message, index, 8).TrimEnd('\0');
             index = index + 8;
             return item;
         }

@@ -5,10 +5,7 @@ namespace TorsaLin.API.Protocols.Parses
 
     public class TerminalParameterSettingParse : TerminalParameterQueryResParse, ITcpParse
     {
-        public TerminalParameterSettingParse()
-        {
-            summary = "终端参数设置解析方法";
-        }
+        private static new string summary = "终端参数设置解析方法";
 
         public byte[] Create(BaseTcpProtocolEntity Entity)
         {

@@ -68,7 +68,7 @@ namespace TorsaLin.Utilities.Protocol
 
             Message.AddRange(BitConverter.GetBytes(Entity.SEQ));
 
-            if (Entity.MessageTotalLength <= 1) return;
+            if (Entity.IsMultiPacket != 1) return;
             Message.AddRange(BitConverter.GetBytes(Entity.MessageTotalLength));
             Message.AddRange(BitConverter.GetBytes(Entity.MessageCurrentSEQ));
         }
