@@ -18,6 +18,7 @@ namespace TorsaLin.DataProvider.Buffer
     using System.Threading.Tasks;
     using System.Threading;
     using System.IO;
+    using System.Diagnostics;
     
     /// <summary>
     /// 数据缓冲区.
@@ -31,7 +32,7 @@ namespace TorsaLin.DataProvider.Buffer
         /// </summary>
         private readonly Queue<BuffEntityForPool> _realtimeUpEntities;
 
-        private readonly List<DataEntityForPool<HistoryDataEntity>> _historyBuffer;
+        private readonly List<BuffEntityForPool<HistoryDataEntity>> _historyBuffer;
 
         private readonly List<BaseDataEntity> _realCoordinateQueue;
 
@@ -42,7 +43,7 @@ namespace TorsaLin.DataProvider.Buffer
         /// <summary>
         /// 对象池,降低GC的压力.
         /// </summary>
-        private BasePool<DataEntityForPool<HistoryDataEntity>> poolHistory = new BasePool<DataEntityForPool<HistoryDataEntity>>(CoreConfig.Create().MaxTerminalCount * 5, 250000, false);
+        private BasePool<BuffEntityForPool<HistoryDataEntity>> poolHistory = new BasePool<BuffEntityForPool<HistoryDataEntity>>(CoreConfig.Create().MaxTerminalCount * 5, 250000, false);
         private BasePool<RealCoordinateEntity> poolrealCoordinate = new BasePool<RealCoordinateEntity>(2000);
         private BasePool<RealDataEntity> poolrealData = new BasePool<RealDataEntity>(2000);
         private BasePool<RealStatusEntity> poolrealStatus = new BasePool<RealStatusEntity>(2000);
@@ -60,7 +61,7 @@ namespace TorsaLin.DataProvider.Buffer
                 this._realtimeUpEntities = new Queue<BuffEntityForPool>(CoreConfig.Create().MaxTerminalCount * 5);
 
             if (this._historyBuffer == null)
-                this._historyBuffer = new List<DataEntityForPool<HistoryDataEntity>>(5000);
+                this._historyBuffer = new List<BuffEntityForPool<HistoryDataEntity>>(5000);
 
             if (this._realCoordinateQueue == null)
                 this._realCoordinateQueue = new List<BaseDataEntity>();
@@ -268,7 +269,7 @@ namespace TorsaLin.DataProvider.Buffer
 
             if (poolrow == null)
             {
-                poolrow = new DataEntityForPool<HistoryDataEntity>();
+                poolrow = new BuffEntityForPool<HistoryDataEntity>();
             }
 
             // 从当前设往数据库对象
@@ -279,7 +280,7 @@ namespace TorsaLin.DataProvider.Buffer
                 poolrow.Entity = row;
 
                 // 将row已当前设备放入列表中.
-                DataEntityForPool<HistoryDataEntity>[] historys = null;
+                BuffEntityForPool<HistoryDataEntity>[] historys = null;
                 lock (this._historyBuffer)
                 {
                     if (this._historyBuffer.Count > 200000)
@@ -294,7 +295,7 @@ namespace TorsaLin.DataProvider.Buffer
                 if (historys != null)
                 {
                     // 把超出的部分写入文件.
-                    BinarySerialize.Create().Serialize<HistoryDataEntity>(
+                    BinarySerialize.Create().Serialize(
                         historys.Select(p => p.Entity).ToArray(), "History");
 
                     foreach (var p in historys)
@@ -434,7 +435,7 @@ namespace TorsaLin.DataProvider.Buffer
         {
             DateTime start = DateTime.Now;
 
-            DataEntityForPool<HistoryDataEntity>[] historys = null;
+            BuffEntityForPool<HistoryDataEntity>[] historys = null;
             lock (this._historyBuffer)
             {
                 if (this._historyBuffer.Count > 0)
@@ -468,7 +469,7 @@ namespace TorsaLin.DataProvider.Buffer
                             var writeResult = this.WriteErrorHistoryData(val1);
                             if (!writeResult)
                             {
-                                BinarySerialize.Create().Serialize<HistoryDataEntity>(val1, "History");
+                                BinarySerialize.Create().Serialize(val1, "History");
 
                                 Console.WriteLine(string.Format("   ......提交历史数据 [失败] {0}条,时间:{1}", val.Length, DateTime.Now));
                             }
@@ -589,6 +590,8 @@ namespace TorsaLin.DataProvider.Buffer
             {
                 if (realCoordinates != null && realCoordinates.Length > 0)
                 {
+                    DbProvider.Create().Write(realCoordinates.ToList());
+
                     // 回到池里,并且在归队之前可以给他初始化.
                     foreach (var val in realCoordinates)
                     {
@@ -693,7 +696,7 @@ namespace TorsaLin.DataProvider.Buffer
         /// <param name="entity"> The SRC. </param>
         /// <param name="PopEntity">The pool .</param>
         /// <returns></returns>
-        private HistoryDataEntity GetRow(RealtimeUpEntity entity, DataEntityForPool<HistoryDataEntity> PopEntity = null)
+        private HistoryDataEntity GetRow(RealtimeUpEntity entity, BuffEntityForPool<HistoryDataEntity> PopEntity = null)
         {
             if (!entity.Units.Exists(fn => (fn.FN == 0x101 || fn.FN == 0x210 || fn.FN == 0x280 || fn.FN == 0x301)))
             {

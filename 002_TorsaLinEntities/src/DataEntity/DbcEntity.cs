@@ -1,4 +1,5 @@
 using TorsaLin.Utilities.DataAccess;
+using TorsaLin.Entities.DataEntities;
 
 namespace TorsaLin.Entities.DataEntity
 {

@@ -16,11 +16,10 @@ namespace TorsaLin.Entities.ProtocolEntity
     {
         public ChargeCanCmd()
         {
-            // Sets the function code and a one-element Fns list holding FN 1, where the int
-            // converts to Fn implicitly, so callers never set these by hand. TravelTime takes the
-            // local DateTime.Now when the object is constructed.
+            // Sets the function code and a one-element Fns list holding FN 1, so callers never set
+            // these by hand. TravelTime takes the local DateTime.Now when the object is constructed.
             Afn = 0x41;
-            Fns = new List<Fn> { 1 };
+            Fns = new List<Fn> { Fn.F1 };
             TravelTime = DateTime.Now;
         }
 
@@ -164,7 +163,7 @@ namespace TorsaLin.Entities.ProtocolEntity
             Afn = 0x41;
             // Same AFN as the command but FN 2. TravelTime again records when this reply object is
             // built.
-            Fns = new List<Fn> { 2 };
+            Fns = new List<Fn> { Fn.F2 };
             TravelTime = DateTime.Now;
         }
 

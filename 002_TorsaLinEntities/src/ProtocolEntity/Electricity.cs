@@ -15,7 +15,7 @@ namespace TorsaLin.Entities.ProtocolEntity
         {
             Afn = 0x30;
             List<Fn> F = new List<Fn>();
-            F.Add(Fn.F04);
+            F.Add(Fn.F4);
             Fns = F;
         }
         /// <summary> 版本标识

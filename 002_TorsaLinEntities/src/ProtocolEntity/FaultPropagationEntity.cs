@@ -1,5 +1,6 @@
 using System;
 using TorsaLin.Utilities.Protocol;
+using TorsaLin.Entities.UnitEntities;
 
 namespace TorsaLin.Entities.ProtocolEntity
 {

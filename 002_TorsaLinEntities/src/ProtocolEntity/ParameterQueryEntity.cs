@@ -7,6 +7,7 @@
  * file MD5 with a custom-variable count.
  */
 using System;
+using TorsaLin.Entities.UnitEntities;
 
 namespace TorsaLin.Entities.ProtocolEntity
 {

@@ -6,6 +6,7 @@
  * the caller to fill in.
  */
 using System;
+using TorsaLin.Entities.UnitEntities;
 
 namespace TorsaLin.Entities.ProtocolEntity
 {
