@@ -9,27 +9,16 @@ using TorsaLin.Forward;
 using System.Net.Sockets;
 using System.Net;
 using TorsaLin.Forward.Protocols.SH;
-using TorsaLin.Forward.Protocols.BS;
-using TorsaLin.Forward.Protocols.BS.Diagnosis;
-using TorsaLin.Forward.Protocols.SH.ExchangeModel;
-using TorsaLin.Forward.Convert;
 
 using System.Threading;
 using System.Threading.Tasks;
 using System.Diagnostics;
-using TorsaLin.Forward.DataManipulation;
-using TorsaLin.Forward.Core.Cmds;
 using Newtonsoft.Json;
 using TorsaLin.Forward.Caching;
-using TorsaLin.Forward.IO;
 using TorsaLin.Utilities;
-using TorsaLin.Forward.DataManipulation.Queue;
-using TorsaLin.Forward.Services.Logging;
 using TorsaLin.Utilities.DataStructure;
 
 using TorsaLin.Utilities.Extension;
-using TorsaLin.Forward.Protocols.SH.Ext;
-using TorsaLin.Utilities.FileOperate;
 using TorsaLin.Forward.Connection;
 
 
@@ -77,7 +66,7 @@ namespace 单元测试
                     if (conv != null)
                     {
                         int readedLen = 0;
-                        return conv.Decompose(bs, out readedLen);
+                        return conv.Decompose(bs, ref readedLen);
                     }
                     else
                     {
@@ -238,7 +227,7 @@ namespace 单元测试
                                     Vin = vin,
                                     VariablesData = varis,
                                     TravelTime = DateTime.Now,
-                                    Md5Code = md5[dom.Next(0, md5.Count - 1)],
+                                    Md5Code = md5[dom.Next(0, md5.Count)],
                                     GPSSpeed = dom.Next(1, 100),
 
                                     ChargeOrDischarge = 1,
@@ -263,7 +252,7 @@ namespace 单元测试
                             
                                 n++;
                                 sec++;
-                                per.AddValue();
+                                per.AddValue(1);
 
                             }
                      } else

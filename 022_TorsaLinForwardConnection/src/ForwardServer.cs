@@ -107,7 +107,7 @@ namespace TorsaLin.Forward.Connection
 
         private void server_OnAccepted(object sender, SocketAsyncEventArgs e)
         {
-            TargetConnection tarClient = new TargetConnection(TargetConnType.Client) { ConnModel = TargetConnModel.Servers};
+            TargetConnection tarClient = new TargetConnection(TargetConnType.Single) { ConnModel = TargetConnModel.Server};
             if (e.AcceptSocket != null)
             {
                 var ep = (EndPoint)(IPEndPoint)null;

@@ -72,7 +72,7 @@ namespace TorsaLin.Forward.Connection
         #endregion
 
 
-        public TargetConnection(TargetConnType conType= TargetConnType.Socket)
+        public TargetConnection(TargetConnType conType= TargetConnType.Single)
         {
             this.ConnType = conType;
         }
@@ -134,13 +134,13 @@ namespace TorsaLin.Forward.Connection
             }
             switch (ConnType)
             {
-                case TargetConnType.Socket:
+                case TargetConnType.Single:
                     sendHelper.SendToAsync(Socket, data);
                     break;
-                case TargetConnType.ParallelCommunication:
+                case TargetConnType.WebService:
                     WebServiceSendHandler(data,this);
                     break;
-                case TargetConnType.MultiplySocket:
+                case TargetConnType.Multiply:
                     MultiplySendHandler(data, this);
                     break;
                 default:

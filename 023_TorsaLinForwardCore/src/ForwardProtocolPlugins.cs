@@ -1,5 +1,4 @@
 using torsaLin.Logs;
-using TorsaLin.Forward.Cluster;
 using TorsaLin.Forward.DBEntity;
 using TorsaLin.Utilities;
 using System;

@@ -172,8 +172,8 @@ namespace TorsaLin.Forward.Core
         /// </summary>
         protected void ActionPerfmon(PerfmonInfo info)
         {
-            var strR = string.Format("接收:{0},接收回应池{1},接收待处理{2},接收回应:{3}{4}",
-                TorsalinAccess.InAccessSourcQueue.WaitParseCount, 
+            var strR = string.Format("接收:{0},接收回应池{1},接收待处理{2},接收回应:{3},{4}",
+                TorsalinAccess.PerfmonInfoinAccess.PerformanceValue.ToString("F2"), 
                 TorsalinAccess.AnswerPoolCount, 
                 TorsalinAccess.InAccessSourcQueue.WaitParseCount,
                 TorsalinAccess.answersQueue.QueueCount,

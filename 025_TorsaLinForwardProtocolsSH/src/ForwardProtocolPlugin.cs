@@ -60,7 +60,7 @@ namespace TorsaLin.Forward.Protocols.SH
                     {
                         key = instance.MessageType;
                     }
-                    ConvertDictionary.TryAdd(key, instance);
+                    ConvertDictionary.TryAdd(key, (IForwardDBConvert)instance);
                 }
             }
 
