@@ -8,7 +8,6 @@ using TorsaLin.Core.Module;
 using TorsaLin.Core.SyncInteractive;
 using TorsaLin.DataProvider;
 using TorsaLin.DataProvider.Buffer;
-using TorsaLin.DataProvider.Buffer.Model;
 using TorsaLin.DataProvider.Cache;
 using TorsaLin.Protocol.Manager;
 using TorsaLin.SyncStatus;

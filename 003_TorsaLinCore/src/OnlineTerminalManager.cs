@@ -62,7 +62,7 @@ namespace TorsaLin.Core
                 TerminalCodes = new List<uint>() { terminal.TerminalCode },
                 MSGSEQ = 60075,
             };
-            buffer.Push(asyncEntity);
+            buffer.Push(asyncEntity, null);
             return true;
 
 
@@ -131,7 +131,7 @@ namespace TorsaLin.Core
                             TerminalCodes = new List<uint>() { terminalcode },
                             MSGSEQ = 60076,
                         };
-                        buffer.Push(asyncEntity);
+                        buffer.Push(asyncEntity, null);
                         LogProvider.Create().Write(EventType.Information, "终端" + terminalcode.ToString(CultureInfo.InvariantCulture) + "下线.");
                     }
 

@@ -15,13 +15,13 @@ namespace TorsaLin.Core
             return _instance ?? (_instance = new SocketFactory());
         }
 
-        private readonly List<ITorsaLinServer> _listSOcket;
+        private readonly List<ISocket> _listSOcket;
 
         InformationServerHelper _iServer;
         public SocketFactory()
         {
             if (_listSOcket == null)
-                _listSOcket = new List<ITorsaLinServer>();
+                _listSOcket = new List<ISocket>();
         }
 
         public void Start()
@@ -29,6 +29,7 @@ namespace TorsaLin.Core
             StartHttp(); 
             StartUdpListen();
             StartTerminalTCPServerHelper();
+            StartTcpServer();
         }
 
 

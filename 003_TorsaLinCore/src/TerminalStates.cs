@@ -6,7 +6,6 @@ using System.Linq;
 using torsaLin.Logs;
 using TorsaLin.Utilities;
 using TorsaLin.Utilities.Queue;
-using ProtocolPlugin;
 using System.Threading;
 using System.Threading.Tasks;
 

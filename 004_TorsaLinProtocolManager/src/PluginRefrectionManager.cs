@@ -226,6 +226,7 @@ namespace TorsaLin.Protocol.Manager
             lock (LockLoadDll)
             {
                 if (IsRunInitFullDicMethod) { return null; }
+                IsRunInitFullDicMethod = true;
             }
             List<IUnitEntity> lisErrorMehtod = new List<IUnitEntity>();
             List<IUnitMethod> lisMethod = new List<IUnitMethod>();

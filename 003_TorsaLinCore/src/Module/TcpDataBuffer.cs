@@ -17,7 +17,7 @@ namespace TorsaLin.Core.Module
         private readonly System.Collections.Generic.Queue<WaitTcpProcessEntity> _waitProcessQueue;
 
         private bool isRunning;
-        private IPluginRefrectionManager pluginRefrectionManager=new PluginRefrectionManager();
+        private IPluginRefrectionManager pluginRefrectionManager=PluginRefrectionManager.Instance;
          
         public static TcpDataBuffer Create()
         {

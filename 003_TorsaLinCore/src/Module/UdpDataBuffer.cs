@@ -28,7 +28,7 @@ namespace TorsaLin.Core.Module
 
         private IBaseUdpProtocolEntityMethod ProtocolMethod = new BaseUdpProtocolEntityMethod();
 
-        private IPluginRefrectionManager ProtocolManager = new PluginRefrectionManager();
+        private IPluginRefrectionManager ProtocolManager = PluginRefrectionManager.Instance;
 
         public static UdpDataBuffer Create()
         {

@@ -12,7 +12,7 @@ using System.Net;
 namespace TorsaLin.Core.Sockets
 {
     [Serializable]
-    public partial class ScmdListenHelper : ITorsaLinServer
+    public partial class ScmdListenHelper : ISocket
     {
         /// <summary>
         /// 监听服务的服务器对象
@@ -58,7 +58,7 @@ namespace TorsaLin.Core.Sockets
         /// <summary>
         /// 停止监听服务
         /// </summary>
-        public void Stop()
+        public virtual void Stop()
         {
             try
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using torsaLin.Logs;
+using TorsaLin.Utilities;
 using TorsaLin.Utilities.Extension;
 using TorsaLin.Utilities.BaseSocket;
 using TorsaLin.Core.Module;
@@ -10,7 +11,7 @@ namespace TorsaLin.Core.Sockets
     /// <summary>
     /// UDP监听的通讯帮助类
     /// </summary>
-    public class TerminalServerHelper : ITorsaLinServer
+    public class TerminalServerHelper : ISocket
     {
         /// <summary>
         /// 监听服务的Ip地址
@@ -69,7 +70,7 @@ namespace TorsaLin.Core.Sockets
             Buffer.BlockCopy(so.ReceiveBuffer.Data, so.ReceiveBuffer.Offset, receiveData, 0, so.Length);
             if (!receiveData.Check())
             {
-                StateObjectPool.Create().Push(so);
+                so.Pool.Push(so);
                 LogProvider.Create().Write(EventType.Error, "校验未通过数据:" + receiveData.ByteArray2HexString(" "));
                 return;
             }

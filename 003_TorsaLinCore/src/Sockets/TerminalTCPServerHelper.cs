@@ -6,24 +6,15 @@ using System.Threading;
 using TorsaLin.Utilities;
 using System.Diagnostics;
 using TorsaLin.Utilities.Queue;
-using TorsaLin.Utilities.Factorys;
 using TorsaLin.Utilities.BaseSocket;
-using DriverControlProtocol;
-using DriverControlProtocol.Buffs;
-using DriverControlProtocol.Parsers;
 using torsaLin.Logs;
 using TorsaLin.SyncStatus;
 using TorsaLin.Utilities.Extension;
 using TorsaLin.DataProvider.Buffer;
 using TorsaLin.Core.TerminalSend;
-using TorsaLin.Core.TerminalReceive;
 using TorsaLin.Core.SyncInteractive;
-using TorsaLin.Core.SyncRealTime;
-using TorsaLin.Core.SyncPersistence;
 using TorsaLin.Core.AlarmFault;
-using TorsaLin.Core.Management;
 using TorsaLin.Core.Module;
-using DriverControlProtocol.Utils;
 
 namespace TorsaLin.Core.Sockets
 {
@@ -207,10 +198,10 @@ namespace TorsaLin.Core.Sockets
 
                 if (!data.Check())
                 {
-                    StateObjectPool.Create().Push(state);
+                    state.Pool.Push(state);
                     LogProvider.Create().Write(EventType.Warning,
                         "校验未通过数据:" + data.ByteArray2HexString());
-                    return;
+                    continue;
                 }
                 TerminalMessageRecord.Create().Push(data);
 
@@ -224,8 +215,9 @@ namespace TorsaLin.Core.Sockets
 
         }
 
-        public void Stop()
+        public override void Stop()
         {
+            CanRun = false;
             base.Stop();
             var task =ThreadManager.Instance.RuningTasks.Where(p =>
                     p.ThreadName == "TerminalTCPServerHelper ,终端TCP联接服务,超时检查线程");

@@ -80,8 +80,10 @@ namespace TorsaLin.Utilities.BaseSocket
             const int SIO_UDP_CONNRESET = unchecked((int) (IOC_IN | IOC_VENDOR | 12));
             // SIO_UDP_CONNRESET with a false byte stops Windows from reporting an ICMP
             // port-unreachable reply as a connection reset on the next receive. Without it, a send
-            // to a vanished peer could make ReceiveFrom fail on this shared socket.
-            listenHandler.IOControl(SIO_UDP_CONNRESET, new[] {Convert.ToByte(false)}, null);
+            // to a vanished peer could make ReceiveFrom fail on this shared socket. Only Windows
+            // knows this control code; elsewhere the call throws, so it is made on Windows alone.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                listenHandler.IOControl(SIO_UDP_CONNRESET, new[] {Convert.ToByte(false)}, null);
             listenHandler.Bind(point);
             LogProvider.Create().Write(EventType.Info,
                 string.Format("{0},启动[ sock.udp://{1} ]监听.",
