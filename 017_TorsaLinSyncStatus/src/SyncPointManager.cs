@@ -244,7 +244,7 @@ namespace TorsaLin.SyncStatus
                             }
                             receiver.Dispose();
                         }
-                        StatusLogDiagnostics.Instance.Write(EventType.Information, string.Format("服务端模式联接{0},{1}断开", syncPoint.TagName, syncPoint.RemotePoint));
+                        StatusLogDiagnostics.Instance.Write(EventType.Information, string.Format("服务端模式联接{0},{1}断开", point.TagName, point.RemotePoint));
                     }
                 }
 

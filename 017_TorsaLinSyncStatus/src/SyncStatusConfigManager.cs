@@ -226,7 +226,8 @@ namespace TorsaLin.SyncStatus
         /// </summary>
         public void Save()
         {
-            ConfigurationObject.Save();
+            //Full: 无修改时 Mono 的 Save() 会把配置写成空的 <configuration />
+            ConfigurationObject.Save(ConfigurationSaveMode.Full);
             System.IO.StringWriter writer = new System.IO.StringWriter();
             XmlSerialize.Serialize(writer, ConfigItems);
             System.IO.File.WriteAllText(ConfigItemsFileFullPath, writer.ToString());

@@ -22,7 +22,7 @@ namespace TorsaLin.Logic.Process.TcpLogic
         /// </summary>
         public ushort MSGSEQ
         {
-            get { return 0x1001; }
+            get { return 0x0801; }
         }
 
         /// <summary>
@@ -53,7 +53,6 @@ namespace TorsaLin.Logic.Process.TcpLogic
             entity2.SrcMSGSEQ = entity1.MSGSEQ;
             entity2.Result = (byte)(entity1.Terminal.Count > 0 ? 0 : 5);//0成功,1,乏参,2命令无效,3功能未启动,4不支持此命令,5没有注册对应的终端列表
             entity2.ResponseCode = (ushort)0;
-            entity2.ResponseCode = (ushort)1;
             ITcpParse parse = PluginRefrectionManager.GetTcpParse(entity2.MSGSEQ);// 得到VO实体的解析方法.
             if (parse != null)
             {

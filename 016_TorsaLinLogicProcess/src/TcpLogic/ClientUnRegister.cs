@@ -22,7 +22,7 @@ namespace TorsaLin.Logic.Process.TcpLogic
         /// </summary>
         public ushort MSGSEQ
         {
-            get { return 0x1005; }
+            get { return 0x0805; }
         }
 
         /// <summary>

@@ -21,6 +21,7 @@ using TorsaLin.Utilities.LogicInterface;
 using TorsaLin.Utilities.Pool;
 using TorsaLin.Utilities.Protocol;
 using TorsaLin.Utilities.Queue;
+using RealtimeUpEntity = TorsaLin.Entities.UnitEntities.RealtimeUpEntity;
 
 namespace TorsaLin.Logic.Process.Terminal
 {

@@ -74,7 +74,7 @@ namespace TorsaLin.Logic.Process.Terminal
             }
             else
             {
-              LogProvider.Create().Write(EventType.Error, string.Format("TerminalResoned Logic没有找到对应的 数据单元处理逻辑,请确认是否添加 AFN:{0},FN:{1}", (object) commandEntity.ProtocolEntity.Afn, (object) (ushort) 1));
+              LogProvider.Create().Write(EventType.Error, string.Format("TerminalResoned Logic没有找到对应的 数据单元处理逻辑,请确认是否添加 AFN:{0},FN:{1}", (object) protocolEntity.Afn, (object) unitEntity.FN));
             }
           }
           bool lockTaken1 = false;

@@ -1,4 +1,3 @@
-using TorsaLin.API.Protocols.Entitys.RealtimeStatusData;
 using TorsaLin.Entities.UnitEntities;
 using TorsaLin.Utilities.Protocol;
 
@@ -73,7 +72,7 @@ namespace TorsaLin.Logic.Process.Translation
             re.CANError = item.CANError;
             re.ChargeDischarge = item.ChargeDischarge;
             re.ClientDBCMD5Value = item.ClientDBCMD5Value;
-            re.Data = item.Data;
+            re.Data = item.Data == null ? null : System.Array.ConvertAll(item.Data, d => (decimal?)d);
             re.TravelTime = item.TravelTime;
             re.DBCVariableNameCount = item.DBCVariableNameCount;
             re.Destination = item.Destination;
@@ -144,7 +143,7 @@ namespace TorsaLin.Logic.Process.Translation
                 CANError = item.CANError,
                 ChargeDischarge = item.ChargeDischarge,
                 ClientDBCMD5Value = item.ClientDBCMD5Value,
-                Data = item.Data,
+                Data = item.Data == null ? null : System.Array.ConvertAll(item.Data, d => d ?? 0m),
                 TravelTime = item.TravelTime,
                 DBCVariableNameCount = item.DBCVariableNameCount,
                 Destination = item.Destination,

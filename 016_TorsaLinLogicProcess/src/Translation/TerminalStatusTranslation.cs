@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TorsaLin.API;
 using TorsaLin.API.Protocols.Entitys;
 using TorsaLin.API.Protocols.Entitys.ParameterQuery;
-using TorsaLin.API.Protocols.Entitys.StatusSettings;
 using TorsaLin.Entities.UnitEntities;
 using TorsaLin.Utilities.Protocol;
 

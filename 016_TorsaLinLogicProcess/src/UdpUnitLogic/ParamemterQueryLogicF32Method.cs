@@ -109,7 +109,7 @@ namespace TorsaLin.Logic.Process.UdpUnitLogic
                     {
                         AFN = this.AFN,
                         FN = this.FN,
-                        SdCardExplorerCurrentMinCount = (ushort) (parameter.SdCardExplorerCurrentMinCount + 1),
+                        SdCardExplorerCurrentMinCount = (ushort) (parameter.SdCardExplorerCurrnetMaxCount + 1),
                         SdCardExplorerMaxCount = parameter.SdCardExplorerMaxCount
                     };
                     newProtocol.Units.Add(p32);

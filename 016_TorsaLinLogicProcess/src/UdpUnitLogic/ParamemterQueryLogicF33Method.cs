@@ -107,7 +107,7 @@ namespace TorsaLin.Logic.Process.UdpUnitLogic
                     {
                         AFN = this.AFN,
                         FN = this.FN,
-                        UploadFileBeginByteIndex = (ushort)(parameter.UploadFileEndByteIndex+1),
+                        UploadFileBeginByteIndex = parameter.UploadFileEndByteIndex+1,
                         UploadFileEndByteIndex = (uint)parameter.UploadFileMaxSize,
                         UploadFileName = parameter.UploadFileName
                     });

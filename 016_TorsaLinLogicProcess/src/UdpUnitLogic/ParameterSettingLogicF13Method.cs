@@ -6,7 +6,6 @@ using TorsaLin.Utilities.Pool;
 using TorsaLin.Entities.UnitEntities;
 using TorsaLin.Core;
 using System.Net.Sockets;
-using TorsaLin.Utilities.ConfigProvider;
 using TorsaLin.API.Protocols.Entitys;
 using TorsaLin.SyncStatus;
 using TorsaLin.Core.SyncInteractive;

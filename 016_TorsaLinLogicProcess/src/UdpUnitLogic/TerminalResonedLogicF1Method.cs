@@ -15,7 +15,6 @@ using TorsaLin.API.Protocols.Entitys.FileTransfer;
 using TorsaLin.API.Protocols.Entitys.Controls;
 using TorsaLin.Entities.DataEntities;
 using TorsaLin.DataProvider;
-using TorsaLin.Logic.Process.TcpUnitLogic;
 
 namespace TorsaLin.Logic.Process.UdpUnitLogic
 {

@@ -3,7 +3,6 @@
 using TorsaLin.Entities;
 using TorsaLin.Entities.UnitEntities;
 using TorsaLin.Utilities;
-using TorsaLin.Utilities.Attribute;
 using TorsaLin.Utilities.DataAccess;
 using TorsaLin.Utilities.LogicInterface;
 using TorsaLin.Utilities.Pool;
@@ -71,10 +70,10 @@ namespace TorsaLin.Logic.Process.UdpUnitLogic
             #endregion
 
             #region 非自动降级分支
-            terminal.IsAuto = false;
             terminal.SDCarStroreageFrequency = (int)subUnit.SdCarStroreageFrequency;
             if (terminal.IsAuto)
             {
+                terminal.IsAuto = false;
                 if (subUnit.SdCarStroreageFrequency != 0)
                 {
                     BaseUdpProtocolEntity ent = new BaseUdpProtocolEntity()

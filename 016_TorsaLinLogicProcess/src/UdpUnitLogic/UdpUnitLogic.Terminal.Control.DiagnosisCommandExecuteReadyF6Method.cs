@@ -3,7 +3,6 @@
 using TorsaLin.Entities;
 using TorsaLin.Entities.UnitEntities;
 using TorsaLin.Utilities;
-using TorsaLin.Utilities.Attribute;
 using TorsaLin.Utilities.LogicInterface;
 using TorsaLin.Utilities.Pool;
 using TorsaLin.Utilities.Protocol;

@@ -4,7 +4,6 @@ using TorsaLin.Core;
 using TorsaLin.Entities;
 using TorsaLin.Entities.UnitEntities;
 using TorsaLin.Utilities;
-using TorsaLin.Utilities.Attribute;
 using TorsaLin.Utilities.DataAccess;
 using TorsaLin.Utilities.LogicInterface;
 using TorsaLin.Utilities.Pool;

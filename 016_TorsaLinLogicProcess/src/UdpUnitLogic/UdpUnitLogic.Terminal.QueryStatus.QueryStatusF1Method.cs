@@ -7,7 +7,6 @@ using TorsaLin.Entities.DataEntities;
 using TorsaLin.Entities.UnitEntities;
 using torsaLin.Logs;
 using TorsaLin.Utilities;
-using TorsaLin.Utilities.Attribute;
 using TorsaLin.Utilities.DataAccess;
 using TorsaLin.Utilities.LogicInterface;
 using TorsaLin.Utilities.Pool;

@@ -5,7 +5,6 @@ using System.Linq;
 using TorsaLin.Core;
 using TorsaLin.Core.TerminalSend;
 using TorsaLin.Entities.UnitEntities;
-using TorsaLin.Utilities.Attribute;
 using TorsaLin.Utilities.LogicInterface;
 using TorsaLin.Utilities.Pool;
 using TorsaLin.Utilities.Protocol;

@@ -6,7 +6,6 @@ using System.Linq;
 using TorsaLin.Entities;
 using TorsaLin.Entities.UnitEntities;
 using TorsaLin.Utilities;
-using TorsaLin.Utilities.Attribute;
 using TorsaLin.Utilities.DataAccess;
 using TorsaLin.Utilities.LogicInterface;
 using TorsaLin.Utilities.Pool;

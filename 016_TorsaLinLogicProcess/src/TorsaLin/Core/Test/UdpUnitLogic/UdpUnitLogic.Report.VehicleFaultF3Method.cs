@@ -5,7 +5,6 @@ using TorsaLin.Entities;
 using TorsaLin.Entities.UnitEntities;
 using torsaLin.Logs;
 using TorsaLin.Utilities;
-using TorsaLin.Utilities.Attribute;
 using TorsaLin.Utilities.DataAccess;
 using TorsaLin.Utilities.LogicInterface;
 using TorsaLin.Utilities.Pool;

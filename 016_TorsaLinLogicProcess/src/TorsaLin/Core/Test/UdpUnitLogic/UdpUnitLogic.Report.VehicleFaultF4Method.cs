@@ -7,7 +7,6 @@ using TorsaLin.DataProvider;
 using TorsaLin.Entities;
 using TorsaLin.Entities.DataEntities;
 using TorsaLin.Entities.UnitEntities;
-using TorsaLin.Utilities.Attribute;
 using TorsaLin.Utilities.LogicInterface;
 using TorsaLin.Utilities.Pool;
 using TorsaLin.Utilities.Protocol;
