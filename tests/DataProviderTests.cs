@@ -200,7 +200,7 @@ namespace TorsaLin.Tests
             var day = new DateTime(2026, 11, 30, 9, 0, 0);
             Assert.True(DbProvider.Create().Update(new X_CAR_SMSSENDCOUNT { SENDTIME = day, COUNT = 3 }));
             Assert.True(DbProvider.Create().Update(new X_CAR_SMSSENDCOUNT { SENDTIME = day.AddHours(5), COUNT = 2 }));
-            Assert.Equal(5m, Convert.ToDecimal(MainDatabase.Rows("SELECT COUNT FROM X_CAR_SMSSENDCOUNT").Single()[0]));
+            Assert.Equal(5m, Convert.ToDecimal(MainDatabase.Rows("SELECT COUNT, SENDTIME FROM X_CAR_SMSSENDCOUNT").Single(r => Convert.ToDateTime(r[1]).Date == day.Date)[0]));
         }
 
         private static RealtimeUpEntity Frame(DateTime time, decimal latitude)

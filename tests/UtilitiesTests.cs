@@ -53,7 +53,8 @@ namespace TorsaLin.Tests
         [Fact]
         public void CoreConfigReadsShippedOptions()
         {
-            var config = CoreConfig.Create();
+            // 不用单例：其他测试会改单例上的刷新时间
+            var config = new CoreConfig();
             Assert.NotNull(config.OptionConfig);
             Assert.Equal(new[] { "127.0.0.1" }, config.OptionConfig.IpAddress);
             Assert.Equal(new[] { 60001 }, config.OptionConfig.Port);

@@ -91,7 +91,6 @@ namespace TorsaLin.Core
             {
                 try
                 {
-                    if (terminal.LastReciveOrSendTime.AddSeconds(CoreConfig.Create().OptionConfig.Activity * 3) < DateTime.Now)
                     {
 
                         var loginstatus = new TerminalLoginStatusEntity

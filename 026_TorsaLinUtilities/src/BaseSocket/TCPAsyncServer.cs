@@ -267,6 +267,7 @@ namespace TorsaLin.Utilities.BaseSocket
                     if (e.BytesTransferred == 0)
                     {
                         CloseClientConnection(e);
+                        return;
                     }
                 }
             }
