@@ -5,10 +5,7 @@ using System.Threading;
 using TorsaLin.DataProvider;
 using TorsaLin.Entities.UnitEntities;
 using TorsaLin.Utilities;
-using TorsaLin.Utilities.Factorys;
 using TorsaLin.Utilities.BaseSocket;
-using DriverControlProtocol.Buffs;
-using DriverControlProtocol.Parsers;
 using torsaLin.Logs;
 using TorsaLin.Utilities.Protocol;
 using TorsaLin.Core.TerminalSend;
@@ -60,7 +57,7 @@ namespace TorsaLin.Core.FileTransfer
 
                     BaseUdpProtocolEntity protocolEntity = new BaseUdpProtocolEntity
                     {
-                        Afn = (byte)FunctionType.FileTransport,
+                        Afn = (byte)AFN.FILE_TRANSFER,
                         Answer = true,
                         TerminalCode =terminalCode,
                         Seq = or_fileTransferStatus.Terminal.SEQ
@@ -68,7 +65,7 @@ namespace TorsaLin.Core.FileTransfer
 
                     FileTransportEntityF1 entityF1 = new FileTransportEntityF1
                     {
-                        AFN = (byte)FunctionType.FileTransport,
+                        AFN = (byte)AFN.FILE_TRANSFER,
                         Flag = Flag,
                         CurrentBlockData = fileContent,
                         CurrentBlockLenght = (ushort)fileContent.Length,

@@ -1,4 +1,3 @@
-using TorsaLin.API.Protocols.Entitys.Gb376._1;
 using TorsaLin.Utilities;
 namespace TorsaLin.Core.FileTransfer
 {
