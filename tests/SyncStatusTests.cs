@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using TorsaLin.API.Protocols;
 using TorsaLin.API.Protocols.Entitys;
@@ -54,15 +53,6 @@ namespace TorsaLin.Tests
                         modules.BaseAssembly.Add(assembly);
                 }
                 modules.InitFullDic();
-            }
-
-            // A program's BaseDirectory ends with a separator, which LoadConfig relies on (BaseDirectory + "IniFiles/…");
-            // the AppDomain xunit creates under Mono has none: give it the program's form.
-            var domain = AppDomain.CurrentDomain;
-            if (!domain.BaseDirectory.EndsWith("/") && !domain.BaseDirectory.EndsWith("\\"))
-            {
-                var setup = typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.NonPublic | BindingFlags.Instance);
-                ((AppDomainSetup)setup.GetValue(domain)).ApplicationBase = domain.BaseDirectory + Path.DirectorySeparatorChar;
             }
 
             ApiServer.Start();

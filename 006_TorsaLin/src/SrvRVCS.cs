@@ -118,7 +118,8 @@ namespace TorsaLin
                 try
                 {
                     SrvRVCS rvcs = new SrvRVCS();
-                    if (Environment.UserInteractive)
+                    // Mono 下 UserInteractive 总为 false：不在 mono-service 中运行时也走控制台
+                    if (Environment.UserInteractive || (Type.GetType("Mono.Runtime") != null && !Environment.CommandLine.Contains("mono-service")))
                     {
                         try
                         {
@@ -142,6 +143,7 @@ namespace TorsaLin
                                     rvcs
                                 };
                     ServiceBase.Run(ServicesToRun);
+                    Environment.Exit(0);//服务停止后结束进程（各工作线程是前台线程）
                 }
                 catch (Exception ex)
                 {

@@ -280,7 +280,7 @@ namespace TorsaLin.SyncStatus
         {
             string exeName = "IniFiles/TorsaLin.SyncStatus.config";
 
-            string configFullPath = System.AppDomain.CurrentDomain.BaseDirectory + exeName;
+            string configFullPath = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, exeName);
 
             string configTempFullPath = configFullPath.Replace(exeName, "IniFiles/TorsaLin.SyncStatus");
 
