@@ -153,7 +153,8 @@ namespace TorsaLin.Tests
                 && MainDatabase.Rows("SELECT * FROM PRESSKEYALARM WHERE TERMINALCODE = :TERMINALCODE", code).Length == 1
                 && MainDatabase.Rows("SELECT * FROM TERMINALLOGINSTATUS WHERE TERMINALCODE = :TERMINALCODE AND STATUS = 0", code).Length == 1
                 && MainDatabase.Rows("SELECT * FROM DBCTERMINALUSEDRECORD WHERE TERMINALCODE = :TERMINALCODE", code).Length == 1
-                && DbProvider.Create().Query(new DBCVariableEntity { DbcId = 1 }).Count == 2
+                && DbProvider.Create().Query(new DbcTerminalUseredRecordEntity { TerminalCode = code }).Cast<DbcTerminalUseredRecordEntity>()
+                    .Any(r => DbProvider.Create().Query(new DBCVariableEntity { DbcId = r.DBCID }).Count == 2)
                 && MainDatabase.Rows("SELECT * FROM TERMINALALARM WHERE TERMINALCODE = :TERMINALCODE AND ENDTIME IS NOT NULL", Terminal).Length == 1, 20);
 
             var fault = MainDatabase.Rows("SELECT * FROM FAULT WHERE TERMINALCODE = :TERMINALCODE", code)[0];

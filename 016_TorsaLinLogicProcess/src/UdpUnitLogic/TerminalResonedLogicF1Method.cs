@@ -243,7 +243,9 @@ namespace TorsaLin.Logic.Process.UdpUnitLogic
                 TerminalControlRes tcp = new TerminalControlRes
                 {
                     ProtocolUnitEntities = new List<ProtocolUnitEntity>() { new ControlItemRes() { IsSuccess = (byte)(isSuccess ? 1 : 0) } },
-                    TerminalCode = terminal.TerminalCode
+                    TerminalCode = terminal.TerminalCode,
+                    SEQ = cmd.ClientProtocolEntity.SEQ,
+                    UserFlag = cmd.ClientProtocolEntity.UserFlag
                 };
                 if (cmd.ClientProtocolEntity.ProtocolUnitEntities != null && cmd.ClientProtocolEntity.ProtocolUnitEntities.Count > 0)
                 {
