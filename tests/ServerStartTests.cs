@@ -16,6 +16,8 @@ namespace TorsaLin.Tests
     /// The main server (006 TorsaLin.exe) started from its own output folder, as the README says: as a console program
     /// and under mono-service. It listens on the ports of its shipped IniFiles/options.conf.
     /// </summary>
+    // 与进程内的同步服务同属一个集合：它先占用 PortRange 的第一个端口，程序取下一个
+    [Collection("SyncPointManager")]
     public class ServerStartTests
     {
         private static readonly string ProgramDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "006_TorsaLin", "bin", "Debug"));

@@ -44,6 +44,7 @@ namespace TorsaLin
           
             PluginRefrectionManager.Instance.BaseAssembly.Add(typeof(TerminalStatusTranslation).Assembly);
             PluginRefrectionManager.Instance.BaseAssembly.Add(typeof(ParamemterQueryEntityF12Method).Assembly);
+            PluginRefrectionManager.Instance.BaseAssembly.Add(typeof(TorsaLin.API.Protocols.Parses.Authentication).Assembly);//c-port 的 TcpDataBuffer 从这里取 ITcpParse
             PluginRefrectionManager.Instance.InitFullDic();
 
             bool blnResult = new Init().Dowork();
