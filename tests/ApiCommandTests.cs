@@ -39,6 +39,7 @@ using TorsaLin.Utilities.Pool;
 using TorsaLin.Utilities.Protocol;
 using TorsaLin.Utilities.Queue;
 using Xunit;
+using static TorsaLin.Tests.TerminalFrames;
 
 namespace TorsaLin.Tests
 {
@@ -67,16 +68,7 @@ namespace TorsaLin.Tests
         public ApiCommandFixture()
         {
             CoreTestSupport.Plugins();
-            var manager = PluginRefrectionManager.Instance;
-            lock (manager)
-            {
-                foreach (var assembly in new[] { typeof(TerminalLogin).Assembly, typeof(ParamemterQueryEntityF12Method).Assembly })
-                {
-                    if (!manager.BaseAssembly.Contains(assembly))
-                        manager.BaseAssembly.Add(assembly);
-                }
-                manager.InitFullDic();
-            }
+            TerminalServer.Register(typeof(TerminalLogin).Assembly, typeof(ParamemterQueryEntityF12Method).Assembly);
 
             MainDatabase.Create();
             using (var connection = new OracleConnection(CoreConfig.Create().OptionConfig.ConnectionString))
@@ -84,10 +76,8 @@ namespace TorsaLin.Tests
                 connection.Open();
                 foreach (var code in new[] { QueryTerminal, SettingTerminal, ControlTerminal, FileTerminal, StatusTerminal, OnLineTerminal, DbcTerminal })
                 {
-                    var cmd = new OracleCommand("INSERT INTO TERMINALBASECONFIG (TERMINALCODE, BARCODE, DBSEQ, ISBINDING, FIRMWAREVER) VALUES (:CODE, :BARCODE, 1, 1, '')", connection) { BindByName = true };
-                    cmd.Parameters.Add(new OracleParameter("CODE", (decimal)code));
-                    cmd.Parameters.Add(new OracleParameter("BARCODE", "TL" + code));
-                    cmd.ExecuteNonQuery();
+                    MainDatabase.Execute(connection, "INSERT INTO TERMINALBASECONFIG (TERMINALCODE, BARCODE, DBSEQ, ISBINDING, FIRMWAREVER) VALUES (:CODE, :BARCODE, 1, 1, '')",
+                        new OracleParameter("CODE", (decimal)code), new OracleParameter("BARCODE", "TL" + code));
                 }
             }
             BaseTerminalCache.Create().Load();
@@ -96,10 +86,7 @@ namespace TorsaLin.Tests
             UdpProcessEntityPool.Create().Init(CoreConfig.Create().MaxTerminalCount * 3);
             UdpDataBuffer.Create();
 
-            using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-                UdpPort = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
-            listener.Init(IPAddress.Loopback, UdpPort);
-            listener.Start();
+            UdpPort = TerminalServer.Start(listener);
         }
 
         public void Dispose()
@@ -124,27 +111,11 @@ namespace TorsaLin.Tests
             udp.Client.ReceiveTimeout = ApiCommandFixture.Wait;
         }
 
-        /// <summary>68 L L L L 68 C A(4) A3 AFN SEQ units CS 16, L = total - 8.</summary>
+        /// <summary>A frame of this terminal with C 0x40.</summary>
         public void Send(byte afn, byte seq, params byte[][] units)
         {
-            var f = new List<byte> { 0x68, 0, 0, 0, 0, 0x68, 0x40 };
-            f.AddRange(BitConverter.GetBytes(Code));
-            f.Add(0x00);
-            f.Add(afn);
-            f.Add((byte)(0x70 | seq));
-            foreach (var u in units)
-                f.AddRange(u);
-            byte[] len = BitConverter.GetBytes((ushort)(f.Count + 2 - 8));
-            f[1] = f[3] = len[0];
-            f[2] = f[4] = len[1];
-            f.Add((byte)(f.Skip(6).Sum(b => b) % 256));
-            f.Add(0x16);
-            udp.Send(f.ToArray(), f.Count, new IPEndPoint(IPAddress.Loopback, port));
-        }
-
-        public static byte[] Unit(ushort fn, params byte[] data)
-        {
-            return BitConverter.GetBytes(fn).Concat(data).ToArray();
+            var f = Frame(0x40, Code, afn, seq, units);
+            udp.Send(f, f.Length, new IPEndPoint(IPAddress.Loopback, port));
         }
 
         /// <summary>The next frame of this AFN the server sends: its SEQ, and its units as sent (after the 14-byte head).</summary>
@@ -198,21 +169,9 @@ namespace TorsaLin.Tests
             Tag = "api-cmd-" + name + "-" + SyncStatusFixture.RunId;
             var reverse = new TcpListener(IPAddress.Loopback, 0);
             reverse.Start();
-            var client = new TcpClient();
-            sync.Peers.Add(client);
             sync.Peers.Add(new Stopper(reverse));
-            client.Connect(IPAddress.Loopback, SyncStatusConfigManager.Instance.Port);
-            client.ReceiveTimeout = ApiCommandFixture.Wait;
-            stream = client.GetStream();
-            Send(new SyncConfigEntity
-            {
-                TagName = Tag,
-                IP = "127.0.0.1",
-                Port = (ushort)((IPEndPoint)reverse.LocalEndpoint).Port,
-                SyncPointType = (byte)SyncPointType.TorsaLinAPI,
-                Remark = "test"
-            });
-            Send(new SyncConfigRequestEntity { TagName = Tag });
+            stream = ApiFrames.Connect(sync, ApiCommandFixture.Wait);
+            ApiFrames.Join(stream, Tag, SyncPointType.TorsaLinAPI, reverse);
             Receive<SyncConfigEntity>();
         }
 
@@ -233,8 +192,7 @@ namespace TorsaLin.Tests
 
         public void Send(BaseTcpProtocolEntity entity)
         {
-            var frame = PluginModulesManager.Instance.GetTcpParse(entity.MSGSEQ).Create(entity);
-            stream.Write(frame, 0, frame.Length);
+            ApiFrames.Send(stream, entity);
         }
 
         /// <summary>The next frame of type T the sync server sends this API server (others, e.g. on/off-line events, are passed over).</summary>
@@ -242,22 +200,9 @@ namespace TorsaLin.Tests
         {
             while (true)
             {
-                int start = buffer.IndexOf(0x7E);
-                int end = start < 0 ? -1 : buffer.IndexOf(0x7E, start + 1);
-                if (end > start)
-                {
-                    byte[] message = buffer.GetRange(start, end - start + 1).ToArray().Decape();
-                    buffer.RemoveRange(0, end + 1);
-                    var entity = PluginModulesManager.Instance.GetTcpParse(BitConverter.ToUInt16(message, 1)).Decompose(message);
-                    if (entity.GetType() == typeof(T))
-                        return (T)entity;
-                    continue;
-                }
-                var chunk = new byte[4096];
-                int n = stream.Read(chunk, 0, chunk.Length);
-                if (n == 0)
-                    throw new IOException("closed");
-                buffer.AddRange(chunk.Take(n));
+                var entity = ApiFrames.Receive(stream, buffer);
+                if (entity.GetType() == typeof(T))
+                    return (T)entity;
             }
         }
     }
@@ -286,12 +231,6 @@ namespace TorsaLin.Tests
             SyncPointManager.Instance.SyncProtocolHandler = handler;
         }
 
-        private static byte[] Bytes(params object[] parts)
-        {
-            return parts.SelectMany(p => p is byte[] ? (byte[])p : p is string ? Encoding.ASCII.GetBytes((string)p)
-                : p is ushort ? BitConverter.GetBytes((ushort)p) : p is uint ? BitConverter.GetBytes((uint)p) : new[] { Convert.ToByte(p) }).ToArray();
-        }
-
         [Fact]
         public void ParameterQueryIsAnsweredWithTheTerminalsValues()
         {
@@ -317,9 +256,9 @@ namespace TorsaLin.Tests
                 Assert.Equal(Bytes((ushort)0x0001, (ushort)0x0380, (ushort)1, (ushort)2, (ushort)0x0401, 7, "log.txt", 1u, 4u),
                     terminal.Receive(0x0A, out seq));
                 terminal.Send(0x0A, seq,
-                    ApiTestTerminal.Unit(0x0001, Bytes((ushort)30, 60)),
-                    ApiTestTerminal.Unit(0x0380, Bytes((ushort)5, (ushort)1, (ushort)2, 5, "a.log", 5, "b.log")),
-                    ApiTestTerminal.Unit(0x0401, Bytes(4u, 1u, 4u, new byte[] { 0xDE, 0xAD, 0xBE, 0xEF })));
+                    Unit(0x0001, Bytes((ushort)30, 60)),
+                    Unit(0x0380, Bytes((ushort)5, (ushort)1, (ushort)2, 5, "a.log", 5, "b.log")),
+                    Unit(0x0401, Bytes(4u, 1u, 4u, new byte[] { 0xDE, 0xAD, 0xBE, 0xEF })));
             }
 
             var reply = api.Receive<TerminalParameterQueryRes>();
@@ -348,30 +287,20 @@ namespace TorsaLin.Tests
                 terminal.Login();
                 // real-time data names a DBC of 25 variables the server does not know (F21: MD5, count, 25 unsigned 8-bit values)
                 terminal.Send(0x0C, 2,
-                    ApiTestTerminal.Unit(0x0002, 0x26, 0x12, 0x18, 0x10, 0x30, 0x45, 0x00),
-                    ApiTestTerminal.Unit(0x0210, Bytes(md5, 25, Enumerable.Range(1, 25).SelectMany(i => new byte[] { 0x01, (byte)i }).ToArray())));
+                    Unit(0x0002, 0x26, 0x12, 0x18, 0x10, 0x30, 0x45, 0x00),
+                    Unit(0x0210, Bytes(md5, 25, Enumerable.Range(1, 25).SelectMany(i => new byte[] { 0x01, (byte)i }).ToArray())));
                 foreach (var page in new[] { new[] { 1, 20 }, new[] { 21, 25 } })
                 {
                     // AFN 0x0A F21: MD5, first and last variable of the page
                     byte seq;
                     Assert.Equal(Bytes((ushort)0x0210, md5, page[0], page[1]), terminal.Receive(0x0A, out seq));
                     var names = Enumerable.Range(page[0], page[1] - page[0] + 1).SelectMany(i => Bytes(i, 3, "V" + i.ToString("00"))).ToArray();
-                    terminal.Send(0x0A, seq, ApiTestTerminal.Unit(0x0210, Bytes(page[1] - page[0] + 1, names)));
+                    terminal.Send(0x0A, seq, Unit(0x0210, Bytes(page[1] - page[0] + 1, names)));
                 }
             }
 
-            Func<string[]> variables = () =>
-            {
-                using (var connection = new OracleConnection(CoreConfig.Create().OptionConfig.ConnectionString))
-                {
-                    connection.Open();
-                    var cmd = new OracleCommand("SELECT VARIABLENAME FROM DBCVARIABLE WHERE MD5CODE = :MD5CODE ORDER BY SERIAL", connection) { BindByName = true };
-                    cmd.Parameters.Add(new OracleParameter("MD5CODE", hex));
-                    var ds = new System.Data.DataSet();
-                    new OracleDataAdapter(cmd).Fill(ds, "ds");
-                    return ds.Tables[0].Rows.Cast<System.Data.DataRow>().Select(r => (string)r[0]).ToArray();
-                }
-            };
+            Func<string[]> variables = () => MainDatabase.Rows("SELECT VARIABLENAME FROM DBCVARIABLE WHERE MD5CODE = :MD5CODE ORDER BY SERIAL",
+                new OracleParameter("MD5CODE", hex)).Select(r => (string)r[0]).ToArray();
             MainDatabase.WaitFor(() => variables().Length == 25, 20);
             Assert.Equal(Enumerable.Range(1, 25).Select(i => "V" + i.ToString("00")), variables());
         }
@@ -399,7 +328,7 @@ namespace TorsaLin.Tests
                 api.Send(setting(terminal.Code));
                 byte seq;
                 Assert.Equal(Bytes((ushort)0x0001, (ushort)30, 60), terminal.Receive(0x04, out seq));
-                terminal.Send(0x00, seq, ApiTestTerminal.Unit(0x0001));
+                terminal.Send(0x00, seq, Unit(0x0001));
             }
 
             var reply = api.Receive<TerminalParameterSettingRes>();
@@ -425,9 +354,8 @@ namespace TorsaLin.Tests
                 byte seq;
                 var units = terminal.Receive(0x05, out seq);
                 Assert.Equal(Bytes((ushort)0x0080), units.Take(2));
-                Func<int, int> bcd = i => (units[i] >> 4) * 10 + (units[i] & 0x0F);
-                Assert.InRange(new DateTime(2000 + bcd(2), bcd(3), bcd(4), bcd(5), bcd(6), bcd(7)), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
-                terminal.Send(0x00, seq, ApiTestTerminal.Unit(0x0001));
+                Assert.InRange(BcdTime(units, 2), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+                terminal.Send(0x00, seq, Unit(0x0001));
             }
 
             var reply = api.Receive<TerminalControlRes>();
@@ -452,7 +380,7 @@ namespace TorsaLin.Tests
                     FileTotalBlock = 2, FileCurrentBlock = 1, CurrentBlockLenght = 4, CurrentBlockData = new byte[] { 1, 2, 3, 4 }
                 });
                 Assert.Equal(Bytes((ushort)0x0001, 1, 1, (ushort)2, (ushort)1, (ushort)4, new byte[] { 1, 2, 3, 4 }), terminal.Receive(0x0F, out seq));
-                terminal.Send(0x00, seq, ApiTestTerminal.Unit(0x0001));
+                terminal.Send(0x00, seq, Unit(0x0001));
                 var upgrade = api.Receive<FileFirmwareUpgradeRes>();
                 Assert.Equal(new object[] { terminal.Code, (ushort)44, "api-f", (byte)1, (ushort)1, (ushort)2, (byte)1 },
                     new object[] { upgrade.TerminalCode, upgrade.SEQ, upgrade.UserFlag, upgrade.Flag, upgrade.FileCurrentBlock, upgrade.FileTotalBlock, upgrade.IsSuccress });
@@ -464,7 +392,7 @@ namespace TorsaLin.Tests
                     FileTotalBlock = 1, FileCurrentBlock = 2, CurrentBlockLenght = 3, CurrentBlockData = new byte[] { 7, 8, 9 }
                 });
                 Assert.Equal(Bytes((ushort)0x0001, 2, 1, (ushort)1, (ushort)2, (ushort)3, new byte[] { 7, 8, 9 }, 7, "cfg.ini"), terminal.Receive(0x0F, out seq));
-                terminal.Send(0x00, seq, ApiTestTerminal.Unit(0x0002));
+                terminal.Send(0x00, seq, Unit(0x0002));
                 var download = api.Receive<FileDownloadRes>();
                 Assert.Equal(new object[] { terminal.Code, (ushort)45, "api-d", (byte)2, (ushort)2, (byte)0 },
                     new object[] { download.TerminalCode, download.SEQ, download.UserFlag, download.Flag, download.FileCurrentBlock, download.IsSuccress });
@@ -486,7 +414,7 @@ namespace TorsaLin.Tests
                 // the firmware version is asked with a status query (AFN 0x0D F1)
                 byte seq;
                 Assert.Equal(Bytes((ushort)0x0001), terminal.Receive(0x0D, out seq));
-                terminal.Send(0x0D, seq, ApiTestTerminal.Unit(0x0001, Bytes("V2.01.07")));
+                terminal.Send(0x0D, seq, Unit(0x0001, Bytes("V2.01.07")));
             }
 
             var reply = api.Receive<TerminalParameterQueryRes>();
@@ -552,16 +480,7 @@ namespace TorsaLin.Tests
         {
             this.fixture = fixture;
             // TcpDataBuffer and the 016 TcpLogic take the parses from this registry
-            var manager = PluginRefrectionManager.Instance;
-            lock (manager)
-            {
-                foreach (var assembly in new[] { typeof(TerminalLogin).Assembly, typeof(Authentication).Assembly })
-                {
-                    if (!manager.BaseAssembly.Contains(assembly))
-                        manager.BaseAssembly.Add(assembly);
-                }
-                manager.InitFullDic();
-            }
+            TerminalServer.Register(typeof(TerminalLogin).Assembly, typeof(Authentication).Assembly);
         }
 
         [Fact]
@@ -573,31 +492,9 @@ namespace TorsaLin.Tests
                 client.Connect(IPAddress.Loopback, fixture.CPort);
                 client.ReceiveTimeout = CoreTestSupport.Wait;
                 var stream = client.GetStream();
-                Action<BaseTcpProtocolEntity> send = entity =>
-                {
-                    var frame = PluginModulesManager.Instance.GetTcpParse(entity.MSGSEQ).Create(entity);
-                    stream.Write(frame, 0, frame.Length);
-                };
+                Action<BaseTcpProtocolEntity> send = entity => ApiFrames.Send(stream, entity);
                 var buffer = new List<byte>();
-                Func<ResponsedEntity> receive = () =>
-                {
-                    while (true)
-                    {
-                        int start = buffer.IndexOf(0x7E);
-                        int end = start < 0 ? -1 : buffer.IndexOf(0x7E, start + 1);
-                        if (end > start)
-                        {
-                            byte[] message = buffer.GetRange(start, end - start + 1).ToArray().Decape();
-                            buffer.RemoveRange(0, end + 1);
-                            return Assert.IsType<ResponsedEntity>(PluginModulesManager.Instance.GetTcpParse(BitConverter.ToUInt16(message, 1)).Decompose(message));
-                        }
-                        var chunk = new byte[4096];
-                        int n = stream.Read(chunk, 0, chunk.Length);
-                        if (n == 0)
-                            throw new IOException("closed");
-                        buffer.AddRange(chunk.Take(n));
-                    }
-                };
+                Func<ResponsedEntity> receive = () => Assert.IsType<ResponsedEntity>(ApiFrames.Receive(stream, buffer));
 
                 // the client as a login would enter it (ClientLogin is not written): its id and its connection
                 send(new ResponsedEntity { UserFlag = flag, SEQ = 1 });
@@ -668,11 +565,6 @@ namespace TorsaLin.Tests
                     new ParamemterQueryLogicF13Method()));
                 Assert.False(terminal.IsAuto);
             }
-        }
-
-        private static byte[] Bytes(params object[] parts)
-        {
-            return parts.SelectMany(p => p is ushort ? BitConverter.GetBytes((ushort)p) : p is uint ? BitConverter.GetBytes((uint)p) : new[] { Convert.ToByte(p) }).ToArray();
         }
     }
 }

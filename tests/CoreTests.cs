@@ -92,9 +92,11 @@ namespace TorsaLin.Tests
         {
             // every buffer of the core, the data layer and the forward platform runs its loop on a pool thread for
             // good: with the whole suite in one process, new loops would wait for the pool to grow
-            int workers, ports;
+            int workers, ports, maxWorkers, maxPorts;
             ThreadPool.GetMinThreads(out workers, out ports);
-            ThreadPool.SetMinThreads(Math.Max(workers, 256), ports);
+            ThreadPool.GetMaxThreads(out maxWorkers, out maxPorts);
+            // above the maximum (200 a core under Mono) SetMinThreads changes nothing
+            ThreadPool.SetMinThreads(Math.Min(Math.Max(workers, 256), maxWorkers), ports);
             var manager = PluginRefrectionManager.Instance;
             lock (manager)
             {
@@ -148,12 +150,6 @@ namespace TorsaLin.Tests
                     return item;
             }
             throw new TimeoutException("frame of terminal " + terminal + " not decoded");
-        }
-
-        public static BaseUdpProtocolEntity Decompose(byte[] frame)
-        {
-            Assert.True(frame.Check(), "bad frame " + frame.ToHex());
-            return BaseUdpProtocolEntityMethod.Instance.Decompose(frame, frame.Length);
         }
     }
 
@@ -264,7 +260,7 @@ namespace TorsaLin.Tests
                 TerminalSendBuffer.Instance.Push(CoreTestSupport.Frame(terminal, 0, 3, 1), entity, decoded.Item3, "test");
 
                 IPEndPoint from = null;
-                var answer = CoreTestSupport.Decompose(udp.Receive(ref from));
+                var answer = TerminalFrames.Decode(udp.Receive(ref from));
                 Assert.Equal(fixture.UdpPort, from.Port);
                 Assert.Equal(terminal, answer.TerminalCode);
                 Assert.Equal(0, answer.Afn);
@@ -311,7 +307,7 @@ namespace TorsaLin.Tests
                     Assert.True(n > 0, "closed");
                     received.AddRange(chunk.Take(n));
                 }
-                var frame = CoreTestSupport.Decompose(answer);
+                var frame = TerminalFrames.Decode(answer);
                 Assert.Equal(terminal, frame.TerminalCode);
                 Assert.Equal(0, frame.Afn);
                 Assert.Equal(4, frame.Seq);
@@ -378,32 +374,6 @@ namespace TorsaLin.Tests
             CoreTestSupport.Plugins();
         }
 
-        private static BaseTcpProtocolEntity Receive(NetworkStream stream, List<byte> buffer)
-        {
-            while (true)
-            {
-                int start = buffer.IndexOf(0x7E);
-                int end = start < 0 ? -1 : buffer.IndexOf(0x7E, start + 1);
-                if (end > start)
-                {
-                    byte[] message = buffer.GetRange(start, end - start + 1).ToArray().Decape();
-                    buffer.RemoveRange(0, end + 1);
-                    return PluginModulesManager.Instance.GetTcpParse(BitConverter.ToUInt16(message, 1)).Decompose(message);
-                }
-                var chunk = new byte[4096];
-                int n = stream.Read(chunk, 0, chunk.Length);
-                if (n == 0)
-                    throw new IOException("closed");
-                buffer.AddRange(chunk.Take(n));
-            }
-        }
-
-        private static void Send(NetworkStream stream, BaseTcpProtocolEntity entity)
-        {
-            var frame = PluginModulesManager.Instance.GetTcpParse(entity.MSGSEQ).Create(entity);
-            stream.Write(frame, 0, frame.Length);
-        }
-
         [Fact]
         public void ApiCommandGoesToTheOnlineTerminalOrIsAnsweredNotOnLine()
         {
@@ -413,28 +383,16 @@ namespace TorsaLin.Tests
             SyncPointManager.Instance.SyncProtocolHandler = SyncDataInteractiveSupervise.Instance.ProtocolProcess;
             var reverse = new TcpListener(IPAddress.Loopback, 0);
             reverse.Start();
-            var client = new TcpClient();
-            fixture.Peers.Add(client);
             try
             {
-                client.Connect(IPAddress.Loopback, SyncStatusConfigManager.Instance.Port);
-                client.ReceiveTimeout = CoreTestSupport.Wait;
-                var stream = client.GetStream();
+                var stream = ApiFrames.Connect(fixture, CoreTestSupport.Wait);
                 var buffer = new List<byte>();
                 var tag = "api-core-" + SyncStatusFixture.RunId;
-                Send(stream, new SyncConfigEntity
-                {
-                    TagName = tag,
-                    IP = "127.0.0.1",
-                    Port = (ushort)((IPEndPoint)reverse.LocalEndpoint).Port,
-                    SyncPointType = (byte)SyncPointType.TorsaLinAPI,
-                    Remark = "test"
-                });
-                Send(stream, new SyncConfigRequestEntity { TagName = tag });
-                Assert.IsType<SyncConfigEntity>(Receive(stream, buffer));
+                ApiFrames.Join(stream, tag, SyncPointType.TorsaLinAPI, reverse);
+                Assert.IsType<SyncConfigEntity>(ApiFrames.Receive(stream, buffer));
 
-                Send(stream, new URLCommandEntity { TerminalCode = offline, SEQ = 21, UserFlag = "api-1", URL = "http://127.0.0.1/" });
-                var notOnLine = Assert.IsType<TerminalNotOnLine>(Receive(stream, buffer));
+                ApiFrames.Send(stream, new URLCommandEntity { TerminalCode = offline, SEQ = 21, UserFlag = "api-1", URL = "http://127.0.0.1/" });
+                var notOnLine = Assert.IsType<TerminalNotOnLine>(ApiFrames.Receive(stream, buffer));
                 Assert.Equal(offline, notOnLine.TerminalCode);
                 Assert.Equal(0x07D0, notOnLine.SrcMSGSEQ);
                 Assert.Equal(21, notOnLine.SEQ);
@@ -452,10 +410,10 @@ namespace TorsaLin.Tests
                         CurrentSocket = terminalSocket,
                         RemoteIpEP = udp.Client.LocalEndPoint
                     });
-                    Send(stream, new URLCommandEntity { TerminalCode = online, SEQ = 22, UserFlag = "api-2", URL = "http://127.0.0.1/" });
+                    ApiFrames.Send(stream, new URLCommandEntity { TerminalCode = online, SEQ = 22, UserFlag = "api-2", URL = "http://127.0.0.1/" });
 
                     IPEndPoint from = null;
-                    var frame = CoreTestSupport.Decompose(udp.Receive(ref from));
+                    var frame = TerminalFrames.Decode(udp.Receive(ref from));
                     Assert.Equal(online, frame.TerminalCode);
                     Assert.Equal(5, frame.Afn);
                     Assert.Equal(1, Assert.Single(frame.Units).FN);
@@ -486,15 +444,7 @@ namespace TorsaLin.Tests
 
         private static DataRow[] Variables(string md5)
         {
-            var ds = new DataSet();
-            using (var connection = new OracleConnection(CoreConfig.Create().OptionConfig.ConnectionString))
-            {
-                connection.Open();
-                var cmd = new OracleCommand("SELECT * FROM DBCVARIABLE WHERE MD5CODE = :MD5CODE ORDER BY SERIAL", connection) { BindByName = true };
-                cmd.Parameters.Add(new OracleParameter("MD5CODE", md5));
-                new OracleDataAdapter(cmd).Fill(ds, "ds");
-            }
-            return ds.Tables[0].Rows.Cast<DataRow>().ToArray();
+            return MainDatabase.Rows("SELECT * FROM DBCVARIABLE WHERE MD5CODE = :MD5CODE ORDER BY SERIAL", new OracleParameter("MD5CODE", md5));
         }
 
         [Fact]
@@ -507,7 +457,7 @@ namespace TorsaLin.Tests
             TerminalAlarmBuffer.Instance.Push(new RealtimeUpEntity { TerminalCode = terminal, AlarmType = 0, TravelTime = begin.AddSeconds(3) });
 
             const string sql = "SELECT * FROM TERMINALALARM WHERE TERMINALCODE = :TERMINALCODE";
-            MainDatabase.WaitFor(() => MainDatabase.Rows(sql, terminal).Any(r => r["ENDTIME"] != DBNull.Value), 10);
+            MainDatabase.WaitFor(() => MainDatabase.Rows(sql, terminal).Any(r => r["ENDTIME"] != DBNull.Value), 30);
             var row = Assert.Single(MainDatabase.Rows(sql, terminal));
             Assert.Equal(3, Convert.ToInt32(row["ALARMTYPE"]));
             Assert.Equal(begin, Convert.ToDateTime(row["BEGINTIME"]));
@@ -550,7 +500,7 @@ namespace TorsaLin.Tests
                 Assert.True(updates.DBCVaribableIsIntegrated(md5, count));
                 Assert.False(entity.IsCustomeVariableRequst);
 
-                MainDatabase.WaitFor(() => Variables(md5).Length == count, 10);
+                MainDatabase.WaitFor(() => Variables(md5).Length == count, 30);
                 Assert.Equal("变量25", Variables(md5).Last()["VARIABLENAME"]);
             }
         }

@@ -63,26 +63,34 @@ namespace TorsaLin.Tests
 
         public static DataRow[] Rows(string sql, uint? terminalCode = null)
         {
+            return Rows(sql, terminalCode == null ? null : new OracleParameter("TERMINALCODE", (decimal)terminalCode));
+        }
+
+        public static DataRow[] Rows(string sql, OracleParameter parameter)
+        {
             var ds = new DataSet();
             using (var connection = new OracleConnection(CoreConfig.Create().OptionConfig.ConnectionString))
             {
                 connection.Open();
                 var cmd = new OracleCommand(sql, connection) { BindByName = true };
-                if (terminalCode != null)
-                    cmd.Parameters.Add(new OracleParameter("TERMINALCODE", (decimal)terminalCode));
+                if (parameter != null)
+                    cmd.Parameters.Add(parameter);
                 new OracleDataAdapter(cmd).Fill(ds, "ds");
             }
             return ds.Tables[0].Rows.Cast<DataRow>().ToArray();
         }
 
+        public static void Execute(OracleConnection connection, string sql, params OracleParameter[] parameters)
+        {
+            var cmd = new OracleCommand(sql, connection) { BindByName = true };
+            foreach (var p in parameters)
+                cmd.Parameters.Add(p);
+            cmd.ExecuteNonQuery();
+        }
+
         public static void WaitFor(Func<bool> done, int seconds = 90)
         {
-            var end = DateTime.Now.AddSeconds(seconds);
-            while (!done())
-            {
-                Assert.True(DateTime.Now < end, "timed out waiting for the database rows");
-                Thread.Sleep(100);
-            }
+            Assert.True(Poll.Until(done, seconds, 100), "timed out waiting for the database rows");
         }
     }
 

@@ -32,6 +32,7 @@ using TorsaLin.Utilities.Extension;
 using TorsaLin.Utilities.Pool;
 using TorsaLin.Utilities.Protocol;
 using Xunit;
+using static TorsaLin.Tests.TerminalFrames;
 
 namespace TorsaLin.Tests
 {
@@ -59,16 +60,7 @@ namespace TorsaLin.Tests
             int workers, ports;
             ThreadPool.GetMinThreads(out workers, out ports);
             ThreadPool.SetMinThreads(Math.Max(workers, 64), ports);
-            var manager = PluginRefrectionManager.Instance;
-            lock (manager)
-            {
-                foreach (var assembly in new[] { typeof(TerminalLogin).Assembly, typeof(ParamemterQueryEntityF12Method).Assembly })
-                {
-                    if (!manager.BaseAssembly.Contains(assembly))
-                        manager.BaseAssembly.Add(assembly);
-                }
-                manager.InitFullDic();
-            }
+            TerminalServer.Register(typeof(TerminalLogin).Assembly, typeof(ParamemterQueryEntityF12Method).Assembly);
 
             MainDatabase.Create();
             using (var connection = new OracleConnection(CoreConfig.Create().OptionConfig.ConnectionString))
@@ -77,15 +69,15 @@ namespace TorsaLin.Tests
                 foreach (var code in new[] { LoginTerminal, DataTerminal, FaultTerminal, SosTerminal })
                 {
                     var car = code - 0x0A100000 + 100;
-                    Execute(connection, "INSERT INTO TERMINALBASECONFIG (TERMINALCODE, BARCODE, DBSEQ, ISBINDING, FIRMWAREVER) VALUES (:CODE, :BARCODE, 1, 1, '')",
+                    MainDatabase.Execute(connection, "INSERT INTO TERMINALBASECONFIG (TERMINALCODE, BARCODE, DBSEQ, ISBINDING, FIRMWAREVER) VALUES (:CODE, :BARCODE, 1, 1, '')",
                         new OracleParameter("CODE", (decimal)code), new OracleParameter("BARCODE", "TL" + code));
-                    Execute(connection, "INSERT INTO X_CAR (CARID, CARNUMBERSID) VALUES (:CARID, :CARNUMBERSID)",
+                    MainDatabase.Execute(connection, "INSERT INTO X_CAR (CARID, CARNUMBERSID) VALUES (:CARID, :CARNUMBERSID)",
                         new OracleParameter("CARID", (decimal)car), new OracleParameter("CARNUMBERSID", "沪A" + car));
-                    Execute(connection, "INSERT INTO X_CAR_BINDING (TERMINALCODE, CARID) VALUES (:CODE, :CARID)",
+                    MainDatabase.Execute(connection, "INSERT INTO X_CAR_BINDING (TERMINALCODE, CARID) VALUES (:CODE, :CARID)",
                         new OracleParameter("CODE", (decimal)code), new OracleParameter("CARID", (decimal)car));
                 }
                 foreach (var phone in new[] { "13800000001", "13800000002" })
-                    Execute(connection, "INSERT INTO X_CONTACTS (CONTACTNAME, CONTACTPHONE) VALUES ('SOS', :PHONE)", new OracleParameter("PHONE", phone));
+                    MainDatabase.Execute(connection, "INSERT INTO X_CONTACTS (CONTACTNAME, CONTACTPHONE) VALUES ('SOS', :PHONE)", new OracleParameter("PHONE", phone));
             }
             BaseTerminalCache.Create().Load();
             DataCacheControler.Create().BndCarContactsCache.Load();
@@ -100,31 +92,11 @@ namespace TorsaLin.Tests
             UdpDataBuffer.Create();
 
             Assert.StartsWith("127.0.0.1:", options.ShortMessageID);
-            Sms = new SmsGatewayServer(FreePort());
+            Sms = new SmsGatewayServer(CoreTestSupport.FreePort());
             Sms.Start();
             options.ShortMessageID = "127.0.0.1:" + Sms.Port + options.ShortMessageID.Substring(options.ShortMessageID.IndexOf('/'));
 
-            using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-                UdpPort = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
-            listener.Init(IPAddress.Loopback, UdpPort);
-            listener.Start();
-        }
-
-        private static void Execute(OracleConnection connection, string sql, params OracleParameter[] parameters)
-        {
-            var cmd = new OracleCommand(sql, connection) { BindByName = true };
-            foreach (var p in parameters)
-                cmd.Parameters.Add(p);
-            cmd.ExecuteNonQuery();
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
+            UdpPort = TerminalServer.Start(listener);
         }
 
         public void Dispose()
@@ -153,46 +125,10 @@ namespace TorsaLin.Tests
         }
 
         #region frames
-        /// <summary>68 L L L L 68 C A(4) A3 AFN SEQ units CS 16, L = total - 8; C 0x41 asks for a confirmation.</summary>
+        /// <summary>A frame that asks for a confirmation (C 0x41).</summary>
         private static byte[] Frame(uint terminal, byte afn, byte seq, params byte[][] units)
         {
-            var f = new List<byte> { 0x68, 0, 0, 0, 0, 0x68, 0x41 };
-            f.AddRange(BitConverter.GetBytes(terminal));
-            f.Add(0x00);
-            f.Add(afn);
-            f.Add((byte)(0x70 | seq));
-            foreach (var u in units)
-                f.AddRange(u);
-            byte[] len = BitConverter.GetBytes((ushort)(f.Count + 2 - 8));
-            f[1] = f[3] = len[0];
-            f[2] = f[4] = len[1];
-            f.Add((byte)(f.Skip(6).Sum(b => b) % 256));
-            f.Add(0x16);
-            return f.ToArray();
-        }
-
-        private static byte[] Unit(ushort fn, params byte[] data)
-        {
-            return BitConverter.GetBytes(fn).Concat(data).ToArray();
-        }
-
-        private static byte[] Cat(params byte[][] parts)
-        {
-            return parts.SelectMany(p => p).ToArray();
-        }
-
-        /// <summary>The 5-byte time of AFN 0x20 (ss|mi|hh|dd|mm|yy bit-packed, ms).</summary>
-        private static byte[] PackedTime(DateTime t)
-        {
-            int y = t.Year - 2000;
-            return new[]
-            {
-                (byte)(t.Second | (t.Minute & 3) << 6),
-                (byte)(t.Minute >> 2 | (t.Hour & 0x0F) << 4),
-                (byte)(t.Hour >> 4 | t.Day << 1 | (t.Month & 3) << 6),
-                (byte)(t.Month >> 2 | y << 2),
-                (byte)0
-            };
+            return TerminalFrames.Frame(0x41, terminal, afn, seq, units);
         }
 
         /// <summary>Longitude 116.3974120, latitude 39.9087230 in the 10-byte BCD of the protocol.</summary>
@@ -243,8 +179,7 @@ namespace TorsaLin.Tests
             var sync = Receive(udp, f => f[12] == 5, out raw);
             Assert.Equal(terminal, sync.TerminalCode);
             Assert.IsType<ControlEntityF8>(sync.Units[0]);
-            Func<int, int> bcd = i => (raw[i] >> 4) * 10 + (raw[i] & 0x0F);
-            return new DateTime(2000 + bcd(16), bcd(17), bcd(18), bcd(19), bcd(20), bcd(21));
+            return BcdTime(raw, 16);
         }
 
         [Fact]
@@ -280,29 +215,16 @@ namespace TorsaLin.Tests
             SyncPointManager.Instance.SyncProtocolHandler = SyncDataInteractiveSupervise.Instance.ProtocolProcess;
             var reverse = new TcpListener(IPAddress.Loopback, 0);
             reverse.Start();
-            var api = new TcpClient();
-            sync.Peers.Add(api);
             try
             {
                 // an API server joins the sync server and registers the terminal for its real-time data (0x0801)
-                api.Connect(IPAddress.Loopback, SyncStatusConfigManager.Instance.Port);
-                api.ReceiveTimeout = Wait;
-                var stream = api.GetStream();
+                var stream = ApiFrames.Connect(sync, Wait);
                 var buffer = new List<byte>();
-                var tag = "api-logic-" + SyncStatusFixture.RunId;
-                SendApi(stream, new SyncConfigEntity
-                {
-                    TagName = tag,
-                    IP = "127.0.0.1",
-                    Port = (ushort)((IPEndPoint)reverse.LocalEndpoint).Port,
-                    SyncPointType = (byte)SyncPointType.TorsaLinAPI,
-                    Remark = "test"
-                });
-                SendApi(stream, new SyncConfigRequestEntity { TagName = tag });
-                Assert.IsType<SyncConfigEntity>(ReceiveApi(stream, buffer));
+                ApiFrames.Join(stream, "api-logic-" + SyncStatusFixture.RunId, SyncPointType.TorsaLinAPI, reverse);
+                Assert.IsType<SyncConfigEntity>(ApiFrames.Receive(stream, buffer));
                 var registration = new TerminalRegistrationEntity();
                 registration.Terminal.Add(code);
-                SendApi(stream, registration);
+                ApiFrames.Send(stream, registration);
                 MainDatabase.WaitFor(() => SyncDataInteractiveSupervise.Instance.RealDataTransmissionDictionary.ContainsKey(code), 5);
 
                 using (var udp = Terminal())
@@ -321,7 +243,7 @@ namespace TorsaLin.Tests
                 }
 
                 BaseTcpProtocolEntity forwarded;
-                while (!((forwarded = ReceiveApi(stream, buffer)) is TorsaLin.API.Protocols.Entitys.RealtimeUpEntity))
+                while (!((forwarded = ApiFrames.Receive(stream, buffer)) is TorsaLin.API.Protocols.Entitys.RealtimeUpEntity))
                 {
                 }
                 var real = (TorsaLin.API.Protocols.Entitys.RealtimeUpEntity)forwarded;
@@ -409,43 +331,8 @@ namespace TorsaLin.Tests
 
         private static decimal SentToday()
         {
-            using (var connection = new OracleConnection(CoreConfig.Create().OptionConfig.ConnectionString))
-            {
-                connection.Open();
-                var cmd = new OracleCommand("SELECT COUNT FROM X_CAR_SMSSENDCOUNT WHERE SENDTIME = :SENDTIME", connection) { BindByName = true };
-                cmd.Parameters.Add(new OracleParameter("SENDTIME", DateTime.Today));
-                var ds = new System.Data.DataSet();
-                new OracleDataAdapter(cmd).Fill(ds, "ds");
-                return ds.Tables[0].Rows.Cast<System.Data.DataRow>().Sum(r => Convert.ToDecimal(r[0]));
-            }
+            return MainDatabase.Rows("SELECT COUNT FROM X_CAR_SMSSENDCOUNT WHERE SENDTIME = :SENDTIME", new OracleParameter("SENDTIME", DateTime.Today))
+                .Sum(r => Convert.ToDecimal(r[0]));
         }
-
-        #region API frames
-        private static void SendApi(NetworkStream stream, BaseTcpProtocolEntity entity)
-        {
-            var frame = PluginModulesManager.Instance.GetTcpParse(entity.MSGSEQ).Create(entity);
-            stream.Write(frame, 0, frame.Length);
-        }
-
-        private static BaseTcpProtocolEntity ReceiveApi(NetworkStream stream, List<byte> buffer)
-        {
-            while (true)
-            {
-                int start = buffer.IndexOf(0x7E);
-                int end = start < 0 ? -1 : buffer.IndexOf(0x7E, start + 1);
-                if (end > start)
-                {
-                    byte[] message = buffer.GetRange(start, end - start + 1).ToArray().Decape();
-                    buffer.RemoveRange(0, end + 1);
-                    return PluginModulesManager.Instance.GetTcpParse(BitConverter.ToUInt16(message, 1)).Decompose(message);
-                }
-                var chunk = new byte[4096];
-                int n = stream.Read(chunk, 0, chunk.Length);
-                if (n == 0)
-                    throw new IOException("closed");
-                buffer.AddRange(chunk.Take(n));
-            }
-        }
-        #endregion
     }
 }

@@ -49,8 +49,7 @@ namespace TorsaLin.Tests
 
         private static bool Listening(int port)
         {
-            var deadline = DateTime.Now.AddSeconds(120);
-            while (DateTime.Now < deadline)
+            return Poll.Until(() =>
             {
                 try
                 {
@@ -59,10 +58,9 @@ namespace TorsaLin.Tests
                 }
                 catch (SocketException)
                 {
-                    Thread.Sleep(500);
+                    return false;
                 }
-            }
-            return false;
+            }, 120, 500);
         }
 
         private static string ReadUntil(Func<string> read, string text)
@@ -132,9 +130,7 @@ namespace TorsaLin.Tests
 
                     // local console: the command runs, close stops the program
                     server.StandardInput.WriteLine("debug");
-                    var deadline = DateTime.Now.AddSeconds(10);
-                    while (DateTime.Now < deadline && !output.ToString().Contains("调试模式:关闭"))
-                        Thread.Sleep(100);
+                    Poll.Until(() => output.ToString().Contains("调试模式:关闭"), 10, 100);
                     Assert.Contains("调试模式:关闭", output.ToString());
                     server.StandardInput.WriteLine("close");
                     Assert.True(server.WaitForExit(30000), "close ends the program");
@@ -162,9 +158,7 @@ namespace TorsaLin.Tests
                 service = Process.GetProcessById(int.Parse(File.ReadAllText(lockFile).Trim()));
                 Process.Start("kill", service.Id.ToString()).WaitForExit();
                 // not a child of this process: Mono's WaitForExit does not wait for it
-                var deadline = DateTime.Now.AddSeconds(90);
-                while (DateTime.Now < deadline && Directory.Exists("/proc/" + service.Id))
-                    Thread.Sleep(500);
+                Poll.Until(() => !Directory.Exists("/proc/" + service.Id), 90, 500);
                 Assert.False(Directory.Exists("/proc/" + service.Id), "the service stops and its process ends");
                 Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 60016));
             }

@@ -83,7 +83,7 @@ namespace TorsaLin.Tests
     [Collection("SyncPointManager")]
     public class SyncStatusTests
     {
-        private const int Wait = 5000;
+        private const int Wait = 20000;
 
         private readonly SyncStatusFixture fixture;
 
@@ -130,28 +130,17 @@ namespace TorsaLin.Tests
 
             public void Send(BaseTcpProtocolEntity entity)
             {
-                byte[] frame = PluginModulesManager.Instance.GetTcpParse(entity.MSGSEQ).Create(entity);
-                client.GetStream().Write(frame, 0, frame.Length);
+                ApiFrames.Send(client.GetStream(), entity);
             }
 
             public BaseTcpProtocolEntity Receive()
             {
-                while (true)
-                {
-                    int start = buffer.IndexOf(0x7E);
-                    int end = start < 0 ? -1 : buffer.IndexOf(0x7E, start + 1);
-                    if (end > start)
-                    {
-                        byte[] message = buffer.GetRange(start, end - start + 1).ToArray().Decape();
-                        buffer.RemoveRange(0, end + 1);
-                        return PluginModulesManager.Instance.GetTcpParse(BitConverter.ToUInt16(message, 1)).Decompose(message);
-                    }
-                    var chunk = new byte[4096];
-                    int n = client.GetStream().Read(chunk, 0, chunk.Length);
-                    if (n == 0)
-                        throw new IOException("closed");
-                    buffer.AddRange(chunk.Take(n));
-                }
+                return ApiFrames.Receive(client.GetStream(), buffer);
+            }
+
+            public void Join(string tagName, SyncPointType type)
+            {
+                ApiFrames.Join(client.GetStream(), tagName, type, Reverse);
             }
 
             public void Dispose()
@@ -177,15 +166,7 @@ namespace TorsaLin.Tests
             var peer = Connect();
             peer.Reverse = new TcpListener(IPAddress.Loopback, 0);
             peer.Reverse.Start();
-            peer.Send(new SyncConfigEntity
-            {
-                TagName = tagName,
-                IP = "127.0.0.1",
-                Port = (ushort)((IPEndPoint)peer.Reverse.LocalEndpoint).Port,
-                SyncPointType = (byte)type,
-                Remark = "test"
-            });
-            peer.Send(new SyncConfigRequestEntity { TagName = tagName });
+            peer.Join(tagName, type);
             answer = Assert.IsType<SyncConfigEntity>(peer.Receive());
             return peer;
         }

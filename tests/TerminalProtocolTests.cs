@@ -13,6 +13,7 @@ using TorsaLin.Protocol.Methods;
 using TorsaLin.Utilities.Extension;
 using TorsaLin.Utilities.Protocol;
 using Xunit;
+using static TorsaLin.Tests.TerminalFrames;
 
 namespace TorsaLin.Tests
 {
@@ -31,52 +32,10 @@ namespace TorsaLin.Tests
             }
         }
 
-        /// <summary>68 L L L L 68 C A(4) A3 AFN SEQ units CS 16, L = total - 8.</summary>
+        /// <summary>A frame of the test terminal.</summary>
         private static byte[] Frame(byte c, byte afn, byte seq, params byte[][] units)
         {
-            var f = new List<byte> { 0x68, 0, 0, 0, 0, 0x68, c };
-            f.AddRange(BitConverter.GetBytes(Terminal));
-            f.Add(0x00);
-            f.Add(afn);
-            f.Add((byte)(0x70 | seq));
-            foreach (var u in units)
-                f.AddRange(u);
-            byte[] len = BitConverter.GetBytes((ushort)(f.Count + 2 - 8));
-            f[1] = f[3] = len[0];
-            f[2] = f[4] = len[1];
-            f.Add((byte)(f.Skip(6).Sum(b => b) % 256));
-            f.Add(0x16);
-            return f.ToArray();
-        }
-
-        private static byte[] Unit(ushort fn, params byte[] data)
-        {
-            return BitConverter.GetBytes(fn).Concat(data).ToArray();
-        }
-
-        private static byte[] Cat(params byte[][] parts)
-        {
-            return parts.SelectMany(p => p).ToArray();
-        }
-
-        private static BaseUdpProtocolEntity Decode(byte[] frame)
-        {
-            Assert.True(frame.Check());
-            return BaseUdpProtocolEntityMethod.Instance.Decompose(frame, frame.Length);
-        }
-
-        /// <summary>The 5-byte time of AFN 0x20 (ss|mi|hh|dd|mm|yy bit-packed, ms).</summary>
-        private static byte[] PackedTime(DateTime t)
-        {
-            int y = t.Year - 2000;
-            return new[]
-            {
-                (byte)(t.Second | (t.Minute & 3) << 6),
-                (byte)(t.Minute >> 2 | (t.Hour & 0x0F) << 4),
-                (byte)(t.Hour >> 4 | t.Day << 1 | (t.Month & 3) << 6),
-                (byte)(t.Month >> 2 | y << 2),
-                (byte)0
-            };
+            return TerminalFrames.Frame(c, Terminal, afn, seq, units);
         }
 
         [Fact]
