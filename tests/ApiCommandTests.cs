@@ -496,18 +496,24 @@ namespace TorsaLin.Tests
                 var buffer = new List<byte>();
                 Func<ResponsedEntity> receive = () => Assert.IsType<ResponsedEntity>(ApiFrames.Receive(stream, buffer));
 
-                // the client as a login would enter it (ClientLogin is not written): its id and its connection
-                send(new ResponsedEntity { UserFlag = flag, SEQ = 1 });
-                AsyncUserToken token = null;
-                MainDatabase.WaitFor(() => (token = TcpConnetionQueue.Create().GetConnections().ToArray()
-                    .FirstOrDefault(t => t.Handler != null && client.Client.LocalEndPoint.Equals(t.Handler.RemoteEndPoint))) != null, 5);
-                var entity = new ClientEntity { ClientID = flag, ConnectID = token.Serial };
-                TcpClientQueue.Create().Push(entity);
+                // the login enters the client under its UserFlag and answers it
+                send(new AuthenticationEntity { UserFlag = flag, SEQ = 1, Key = "key123" });
+                var answer = receive();
+                Assert.Equal(new object[] { (ushort)0x0101, (ushort)1, (byte)0 }, new object[] { answer.SrcMSGSEQ, answer.SrcSerial, answer.Result });
+
+                // another client's connection closing takes only that client out
+                using (var other = new TcpClient())
+                {
+                    other.Connect(IPAddress.Loopback, fixture.CPort);
+                    ApiFrames.Send(other.GetStream(), new AuthenticationEntity { UserFlag = "cp2", SEQ = 1, Key = "k" });
+                    MainDatabase.WaitFor(() => TcpClientQueue.Create().GetClient("cp2") != null, 20);
+                }
+                MainDatabase.WaitFor(() => TcpClientQueue.Create().GetClient("cp2") == null, 20);
 
                 var regist = new TerminalRegistrationEntity { UserFlag = flag, SEQ = 7 };
                 regist.Terminal.AddRange(new[] { 0x0A110201u, 0x0A110202u });
                 send(regist);
-                var answer = receive();
+                answer = receive();
                 Assert.Equal(new object[] { (ushort)0x0801, (ushort)7, (byte)0, (ushort)0 }, new object[] { answer.SrcMSGSEQ, answer.SrcSerial, answer.Result, answer.ResponseCode });
                 Assert.Equal(new[] { 0x0A110201u, 0x0A110202u }, TcpClientQueue.Create().GetClient(flag).Terminals);
 

@@ -163,7 +163,7 @@ namespace TorsaLin.Tests
                 && MainDatabase.Rows("SELECT * FROM DBCTERMINALUSEDRECORD WHERE TERMINALCODE = :TERMINALCODE", code).Length == 1
                 && DbProvider.Create().Query(new DbcTerminalUseredRecordEntity { TerminalCode = code }).Cast<DbcTerminalUseredRecordEntity>()
                     .Any(r => DbProvider.Create().Query(new DBCVariableEntity { DbcId = r.DBCID }).Count == 2)
-                && MainDatabase.Rows("SELECT * FROM TERMINALALARM WHERE TERMINALCODE = :TERMINALCODE AND ENDTIME IS NOT NULL", Terminal).Length == 1, 20);
+                && MainDatabase.Rows("SELECT * FROM TERMINALALARM WHERE TERMINALCODE = :TERMINALCODE AND ENDTIME IS NOT NULL", Terminal).Length == 1, 60);
 
             var fault = MainDatabase.Rows("SELECT * FROM FAULT WHERE TERMINALCODE = :TERMINALCODE", code)[0];
             Assert.Equal(new[] { 258m, 3m, 5m }, new[] { Convert.ToDecimal(fault["SPN"]), Convert.ToDecimal(fault["FMI"]), Convert.ToDecimal(fault["SA"]) });

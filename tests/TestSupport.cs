@@ -14,6 +14,7 @@ using System.Text;
 using System.Threading;
 using TorsaLin.API.Protocols;
 using TorsaLin.API.Protocols.Entitys;
+using TorsaLin.API.Protocols.Parses;
 using TorsaLin.Core.Sockets;
 using TorsaLin.Protocol.Manager;
 using TorsaLin.SyncStatus;
@@ -96,6 +97,19 @@ namespace TorsaLin.Tests
     /// </summary>
     internal static class ApiFrames
     {
+        static ApiFrames()
+        {
+            var modules = PluginModulesManager.Instance;
+            lock (modules)
+            {
+                if (!modules.BaseAssembly.Contains(typeof(Authentication).Assembly))
+                {
+                    modules.BaseAssembly.Add(typeof(Authentication).Assembly);
+                    modules.InitFullDic();
+                }
+            }
+        }
+
         public static void Send(NetworkStream stream, BaseTcpProtocolEntity entity)
         {
             var frame = PluginModulesManager.Instance.GetTcpParse(entity.MSGSEQ).Create(entity);

@@ -1,6 +1,7 @@
 using System;
 using TorsaLin.Utilities;
 using TorsaLin.Utilities.Pool;
+using TorsaLin.Utilities.Queue;
 using TorsaLin.API.Protocols.Entitys;
 using TorsaLin.Utilities.Protocol;
 
@@ -34,7 +35,34 @@ namespace TorsaLin.Logic.Process.TcpLogic
                 return;
             string ci = authEntity.UserFlag;// 连接套接字标识
             string userCode = authEntity.Key;// 鉴权编码
-            throw new Exception("incom用户登录处理逻辑,需要实面");
+            ClientEntity client = new ClientEntity();
+            client.ClientID = ci;
+            client.ConnectID = entity.Serial;
+            client.ClientType = authEntity.ClientType;
+            client.LoginTime = authEntity.ReceiveTime;
+            TcpClientQueue.Create().Push(client);
+            ResponsedEntity entity2 = new ResponsedEntity();//登录应答
+            entity2.UserFlag = "1";
+            entity2.SEQ = client.Seq;
+            entity2.SrcSerial = authEntity.SEQ;
+            entity2.SrcMSGSEQ = authEntity.MSGSEQ;
+            entity2.Result = 0;
+            entity2.ResponseCode = (ushort)0;
+            ITcpParse parse = PluginRefrectionManager.GetTcpParse(entity2.MSGSEQ);// 得到VO实体的解析方法.
+            if (parse != null)
+            {
+                byte[] response = parse.Create(entity2);// 创建对应VO的协议
+                var eu = TcpConnetionQueue.Create().GetConnection(client.ConnectID);
+                if (eu == null) return;
+                if (response.Length > 0)
+                {
+                    eu.Send(response);
+                }
+            }
+            else
+            {
+                torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Error, string.Format("系统没有找到对应的 TCP协义解析方法,请确认是否添加 MSGSEQ:{0}", entity2.MSGSEQ));
+            }
         }
 
         /// <summary>

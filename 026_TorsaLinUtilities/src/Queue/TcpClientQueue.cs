@@ -89,7 +89,8 @@ namespace TorsaLin.Utilities.Queue
             {
                 foreach (ClientEntity client in Clients)
                 {
-                    dics.Remove(client.ClientID);
+                    if (client.ConnectID == connectid)
+                        dics.Remove(client.ClientID);
                 }
             }
             return true;
