@@ -90,13 +90,7 @@ namespace TorsaLin.Tests
         /// </summary>
         public static void Plugins()
         {
-            // every buffer of the core, the data layer and the forward platform runs its loop on a pool thread for
-            // good: with the whole suite in one process, new loops would wait for the pool to grow
-            int workers, ports, maxWorkers, maxPorts;
-            ThreadPool.GetMinThreads(out workers, out ports);
-            ThreadPool.GetMaxThreads(out maxWorkers, out maxPorts);
-            // above the maximum (200 a core under Mono) SetMinThreads changes nothing
-            ThreadPool.SetMinThreads(Math.Min(Math.Max(workers, 256), maxWorkers), ports);
+            EnoughThreads();
             var manager = PluginRefrectionManager.Instance;
             lock (manager)
             {
@@ -112,6 +106,19 @@ namespace TorsaLin.Tests
                 if (added)
                     manager.InitFullDic();
             }
+        }
+
+        /// <summary>
+        /// Every buffer of the core, the data layer and the forward platform runs its loop on a pool thread for
+        /// good: with the whole suite in one process, new loops would wait for the pool to grow.
+        /// </summary>
+        public static void EnoughThreads()
+        {
+            int workers, ports, maxWorkers, maxPorts;
+            ThreadPool.GetMinThreads(out workers, out ports);
+            ThreadPool.GetMaxThreads(out maxWorkers, out maxPorts);
+            // above the maximum (200 a core under Mono) SetMinThreads changes nothing
+            ThreadPool.SetMinThreads(Math.Min(Math.Max(workers, 256), maxWorkers), ports);
         }
 
         public static int FreePort()

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using TorsaLin.Forward;
 using TorsaLin.Forward.Caching;
 using TorsaLin.Forward.Connection;
@@ -132,10 +131,7 @@ namespace TorsaLin.Tests
         [Fact]
         public void RecordTravelsFromManualPlushToForwardServer()
         {
-            // 转发平台的各个循环（Task.Factory.StartNew 中的 while(true)）各占一个线程池线程且不结束，
-            // 留足线程，免得同一测试进程中别的任务等线程
-            ThreadPool.GetMinThreads(out var workers, out var ports);
-            ThreadPool.SetMinThreads(Math.Max(workers, 64), ports);
+            CoreTestSupport.EnoughThreads();
             var enter = new TestProcessEnter();
             enter.StartLoadDbCaching();
             enter.StartInAccess();

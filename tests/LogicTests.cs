@@ -11,7 +11,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using Oracle.DataAccess.Client;
 using SmsGateway;
 using TorsaLin.API.Protocols;
@@ -55,11 +54,7 @@ namespace TorsaLin.Tests
 
         public LogicServerFixture()
         {
-            // The server's loops (TaskEx, Task.Factory.StartNew with while(true)) each hold a pool thread for good;
-            // enough threads, or each new loop waits for the pool to grow and frames wait seconds.
-            int workers, ports;
-            ThreadPool.GetMinThreads(out workers, out ports);
-            ThreadPool.SetMinThreads(Math.Max(workers, 64), ports);
+            CoreTestSupport.EnoughThreads();
             TerminalServer.Register(typeof(TerminalLogin).Assembly, typeof(ParamemterQueryEntityF12Method).Assembly);
 
             MainDatabase.Create();
