@@ -159,8 +159,8 @@ namespace TorsaLin.Tests
                 Process.Start("kill", service.Id.ToString()).WaitForExit();
                 // not a child of this process: Mono's WaitForExit does not wait for it
                 Poll.Until(() => !Directory.Exists("/proc/" + service.Id), 90, 500);
+                // its listeners go with it (60016 lies in Linux's ephemeral range: a probe there can meet another socket)
                 Assert.False(Directory.Exists("/proc/" + service.Id), "the service stops and its process ends");
-                Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 60016));
             }
             finally
             {
