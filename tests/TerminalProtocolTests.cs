@@ -9,7 +9,6 @@ using System.Linq;
 using System.Text;
 using TorsaLin.Entities.UnitEntities;
 using TorsaLin.Protocol.Manager;
-using TorsaLin.Protocol.Methods;
 using TorsaLin.Utilities.Extension;
 using TorsaLin.Utilities.Protocol;
 using Xunit;
@@ -21,15 +20,10 @@ namespace TorsaLin.Tests
     {
         private const uint Terminal = 0x01020304;
 
+        // under the registry lock the other classes take: an InitFullDic that meets a running one returns at once
         static TerminalProtocolTests()
         {
-            var manager = PluginRefrectionManager.Instance;
-            var methods = typeof(ParamemterQueryEntityF12Method).Assembly;
-            if (!manager.BaseAssembly.Contains(methods))
-            {
-                manager.BaseAssembly.Add(methods);
-                manager.InitFullDic();
-            }
+            CoreTestSupport.Plugins();
         }
 
         /// <summary>A frame of the test terminal.</summary>
