@@ -16,25 +16,6 @@ namespace TorsaLin.Tests
     public class ApiProtocolTests
     {
         /// <summary>
-        /// The registry as 003 Init fills it: the entity and the parse assemblies (other test classes
-        /// fill the same singleton, under the same lock).
-        /// </summary>
-        private static PluginModulesManager Registry()
-        {
-            var pm = PluginModulesManager.Instance;
-            lock (pm)
-            {
-                if (!pm.BaseAssembly.Contains(typeof(Authentication).Assembly))
-                {
-                    pm.BaseAssembly.Add(typeof(AuthenticationEntity).Assembly);
-                    pm.BaseAssembly.Add(typeof(Authentication).Assembly);
-                    pm.InitFullDic();
-                }
-            }
-            return pm;
-        }
-
-        /// <summary>
         /// Creates the frame through the parse the registry holds for the entity's MSGSEQ, checks the
         /// frame's length and checksum as a receiver would, decomposes it and compares every value.
         /// </summary>
@@ -42,12 +23,12 @@ namespace TorsaLin.Tests
         {
             entity.UserFlag = "api-1";
             entity.SEQ = 0x7E7D;
-            ITcpParse parse = Registry().GetTcpParse(entity.MSGSEQ);
+            ITcpParse parse = ApiFrames.Registry().GetTcpParse(entity.MSGSEQ);
             Assert.NotNull(parse);
             byte[] frame = parse.Create(entity).Decape();
             Assert.True(frame.CheckApi(), "frame length/checksum of 0x" + entity.MSGSEQ.ToString("X4"));
 
-            var back = Registry().GetTcpParse(BitConverter.ToUInt16(frame, 1)).Decompose(frame);
+            var back = ApiFrames.Registry().GetTcpParse(BitConverter.ToUInt16(frame, 1)).Decompose(frame);
             Assert.IsType<T>(back);
             back.ReceiveTime = entity.ReceiveTime;
             back.Length = entity.Length;
@@ -74,7 +55,7 @@ namespace TorsaLin.Tests
         [Fact]
         public void EveryParseIsFoundByItsMsgseqAndTheHigherVerWins()
         {
-            var pm = Registry();
+            var pm = ApiFrames.Registry();
             var parses = typeof(Authentication).Assembly.GetTypes()
                 .Where(t => typeof(ITcpParse).IsAssignableFrom(t)).ToList();
             Assert.Equal(33, parses.Count);
@@ -167,8 +148,8 @@ namespace TorsaLin.Tests
             RoundTrip(new TerminalParameterSetting { TerminalCode = 1003, ProtocolUnitEntities = items });
             RoundTrip(new TerminalParameterSettingRes { TerminalCode = 1004, IsSuccess = true, ProtocolUnitEntities = new List<ProtocolUnitEntity> { new ProtocolUnitEntity { DATA_ITEM = 0x04 } } });
 
-            Assert.Equal("终端参数查询返回", Registry().GetTcpParse(0x702).Summary);
-            Assert.NotEqual(Registry().GetTcpParse(0x702).Summary, Registry().GetTcpParse(0x703).Summary);
+            Assert.Equal("终端参数查询返回", ApiFrames.Registry().GetTcpParse(0x702).Summary);
+            Assert.NotEqual(ApiFrames.Registry().GetTcpParse(0x702).Summary, ApiFrames.Registry().GetTcpParse(0x703).Summary);
         }
 
         [Fact]
@@ -181,7 +162,7 @@ namespace TorsaLin.Tests
             frame.Add(body.Aggregate((byte)0, (s, b) => (byte)(s ^ b)));
             frame.Add(0x7E);
 
-            var res = (TerminalParameterQueryRes)Registry().GetTcpParse(0x702).Decompose(frame.ToArray());
+            var res = (TerminalParameterQueryRes)ApiFrames.Registry().GetTcpParse(0x702).Decompose(frame.ToArray());
             Assert.Equal(88, Assert.IsType<TerminalMaximumSpeed>(Assert.Single(res.ProtocolUnitEntities)).MaxSpead);
         }
 

@@ -91,21 +91,7 @@ namespace TorsaLin.Tests
         public static void Plugins()
         {
             EnoughThreads();
-            var manager = PluginRefrectionManager.Instance;
-            lock (manager)
-            {
-                var added = false;
-                foreach (var assembly in new[] { typeof(ParamemterQueryEntityF12Method).Assembly, typeof(CoreTests).Assembly })
-                {
-                    if (!manager.BaseAssembly.Contains(assembly))
-                    {
-                        manager.BaseAssembly.Add(assembly);
-                        added = true;
-                    }
-                }
-                if (added)
-                    manager.InitFullDic();
-            }
+            TerminalServer.Register(typeof(ParamemterQueryEntityF12Method).Assembly, typeof(CoreTests).Assembly);
         }
 
         /// <summary>

@@ -44,16 +44,7 @@ namespace TorsaLin.Tests
 
         public SyncStatusFixture()
         {
-            var modules = PluginModulesManager.Instance;
-            lock (modules)
-            {
-                foreach (var assembly in new[] { typeof(AuthenticationEntity).Assembly, typeof(Authentication).Assembly })
-                {
-                    if (!modules.BaseAssembly.Contains(assembly))
-                        modules.BaseAssembly.Add(assembly);
-                }
-                modules.InitFullDic();
-            }
+            ApiFrames.Registry();
 
             ApiServer.Start();
             SyncStatusConfigManager.Instance.LoadConfig();

@@ -99,15 +99,25 @@ namespace TorsaLin.Tests
     {
         static ApiFrames()
         {
+            Registry();
+        }
+
+        /// <summary>
+        /// The registry as 003 Init fills it: the entity and the parse assemblies, once, under the lock every test class takes.
+        /// </summary>
+        public static PluginModulesManager Registry()
+        {
             var modules = PluginModulesManager.Instance;
             lock (modules)
             {
                 if (!modules.BaseAssembly.Contains(typeof(Authentication).Assembly))
                 {
+                    modules.BaseAssembly.Add(typeof(AuthenticationEntity).Assembly);
                     modules.BaseAssembly.Add(typeof(Authentication).Assembly);
                     modules.InitFullDic();
                 }
             }
+            return modules;
         }
 
         public static void Send(NetworkStream stream, BaseTcpProtocolEntity entity)
@@ -171,19 +181,21 @@ namespace TorsaLin.Tests
     {
         /// <summary>
         /// The program adds the 016 logic and 007 method assemblies to the registry (SrvRVCS.StartWork); each is added
-        /// once, the dictionaries are built again.
+        /// once, and the dictionaries are built again when one was added.
         /// </summary>
         public static void Register(params Assembly[] assemblies)
         {
             var manager = PluginRefrectionManager.Instance;
             lock (manager)
             {
-                foreach (var assembly in assemblies)
+                var added = false;
+                foreach (var assembly in assemblies.Where(a => !manager.BaseAssembly.Contains(a)))
                 {
-                    if (!manager.BaseAssembly.Contains(assembly))
-                        manager.BaseAssembly.Add(assembly);
+                    manager.BaseAssembly.Add(assembly);
+                    added = true;
                 }
-                manager.InitFullDic();
+                if (added)
+                    manager.InitFullDic();
             }
         }
 
