@@ -486,7 +486,7 @@ namespace TorsaLin.Tests
         [Fact]
         public void ClientRegistersAndUnregistersTerminals()
         {
-            const string flag = "cp1"; // the listener's frame check takes 3-byte user flags
+            const string flag = "client01"; // not 3 bytes: the body starts after the UserFlag
             using (var client = new TcpClient())
             {
                 client.Connect(IPAddress.Loopback, fixture.CPort);
@@ -496,10 +496,14 @@ namespace TorsaLin.Tests
                 var buffer = new List<byte>();
                 Func<ResponsedEntity> receive = () => Assert.IsType<ResponsedEntity>(ApiFrames.Receive(stream, buffer));
 
-                // the login enters the client under its UserFlag and answers it
+                // a frame whose checksum does not match is dropped; the login enters the client under its UserFlag and answers it
+                var bad = ApiFrames.Registry().GetTcpParse(0x0101).Create(new AuthenticationEntity { UserFlag = "bad01", SEQ = 1, Key = "kkk" });
+                bad[Array.LastIndexOf(bad, (byte)'k')] = (byte)'j';
+                stream.Write(bad, 0, bad.Length);
                 send(new AuthenticationEntity { UserFlag = flag, SEQ = 1, Key = "key123" });
                 var answer = receive();
                 Assert.Equal(new object[] { (ushort)0x0101, (ushort)1, (byte)0 }, new object[] { answer.SrcMSGSEQ, answer.SrcSerial, answer.Result });
+                Assert.Null(TcpClientQueue.Create().GetClient("bad01"));
 
                 // another client's connection closing takes only that client out
                 using (var other = new TcpClient())

@@ -110,7 +110,7 @@ namespace TorsaLin.Core.Sockets
                     return;
                 }
 
-                if (!bytes.Check2())
+                if (!bytes.CheckApi())
                 {
                     LogProvider.Create().Write(EventType.Error, string.Format("{0},终端互动协议数据校验不正确 {1} .", 1001, bytes.ToHex()));
 
