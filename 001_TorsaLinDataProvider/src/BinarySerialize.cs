@@ -45,18 +45,19 @@ namespace TorsaLin.DataProvider
 
             try
             {
-                var fso = new FileStream(GetErrorPath(name), FileMode.CreateNew);
-                var fw = new BinaryWriter(fso);
-
-                foreach (var entity in objs)
+                using (var fso = new FileStream(GetErrorPath(name), FileMode.CreateNew))
+                using (var fw = new BinaryWriter(fso))
                 {
-                    var s = CreateSerialize(entity);
-                    fw.Write(s, 0, s.Length);
-                    fw.Flush();
+                    foreach (var entity in objs)
+                    {
+                        var s = CreateSerialize(entity);
+                        fw.Write(s, 0, s.Length);
+                        fw.Flush();
+                    }
+                    fw.Close();
+                    fso.Close();
+                    fso.Dispose();
                 }
-                fw.Close();
-                fso.Close();
-                fso.Dispose();
                 flag = true;
             }
             catch (Exception ex)
@@ -105,7 +106,11 @@ namespace TorsaLin.DataProvider
                 var read = new byte[2];
                 var index = 0;
                 var length = fso.Length;
-                if(length<=0) return null;
+                if (length <= 0)
+                {
+                    fso.Dispose();
+                    return null;
+                }
                 while (length > 0)
                 {
                     fso.Position = index;
