@@ -1010,6 +1010,12 @@ namespace TorsaLin.DataProvider.Buffer
                             if (!result)
                             {
                                 Console.WriteLine(string.Format("   从上次错误中.提交历史数据[失败]共{0}条,时间:{1}", val.Length, DateTime.Now)); 
+                                if (i > 0)
+                                {
+                                    // 已提交的批次不再保留,剩余部分另存文件.
+                                    result = BinarySerialize.Create().Serialize(histories.Skip(i * 10000).ToArray(), "History");
+                                }
+
                                 break;
                             }
                             else
