@@ -42,7 +42,7 @@ namespace TorsaLin.Entities.DataEntity.CAN2ChargeEntitys
             // This value goes to ToHex directly, without BitConverter.
             eccEvent.BatteryFaultStatus = objs.BatteryFaultStatus.ToHex();
             eccEvent.BMSFaultCode = BitConverter.GetBytes(objs.BMSFaultCode).ToHex();
-            eccEvent.ChargerFailure = BitConverter.GetBytes(objs.ChargerErrorStatus).ToHex();
+            eccEvent.ChargerFailure = BitConverter.GetBytes(objs.ChargerFailure).ToHex();
             eccEvent.ProtocolType = objs.ProtocolType;
             eccEvent.ProtocolVer = objs.ProtocolVer;
             eccEvent.EventType = objs.EventType;
