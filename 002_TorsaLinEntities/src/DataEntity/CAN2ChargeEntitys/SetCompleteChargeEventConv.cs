@@ -88,7 +88,7 @@ namespace TorsaLin.Entities.DataEntity.CAN2ChargeEntitys
                 最高允许充电总电压 = (receive.最高允许充电总电压 * 0.1).ToDouble6(),
                 最高允许温度 = receive.最高允许温度 - 50,
                 动力蓄电池荷状态_动力蓄电池估计剩余容量 = receive.动力蓄电池荷状态_动力蓄电池估计剩余容量,
-                动力蓄电池总电压 = (receive.动力蓄电池总电压 * 0.1).ToDouble6(),
+                动力蓄电池总电压 = (receive.动力蓄电池总电压 * 0.1 - 1000).ToDouble6(),
                 最高输出电压 = (receive.最高输出电压 * 0.1).ToDouble6(),
                 最低输出电压 = (receive.最低输出电压 * 0.1).ToDouble6(),
                 最大输出电流 = (receive.最大输出电流 * 0.1).ToDouble6(),
