@@ -52,6 +52,7 @@ namespace TorsaLin.Core.FileTransfer
                     or_fileTransferStatus.Status.TerminalOnLineStatus = (int)TerminalOnLineStatus.Online;
                     or_fileTransferStatus.Status.TotalActionIndex = 65535;
                     or_fileTransferStatus.Status.CurrentActionIndex = 1;
+                    or_fileTransferStatus.Status.UpgradeFilesBytes.Clear();
                     or_fileTransferStatus.Status.UpgradeFilesBytes.AddRange(fileContent);
                     or_fileTransferStatus.Status.CurrentBytes = fileContent;
 
@@ -125,7 +126,7 @@ namespace TorsaLin.Core.FileTransfer
                 {
                     if (lockTaken) Monitor.Exit(lockedDictionary);
                 }
-                return null;
+                return fileStatusDictionary[terminalCode];
             }
         }
         public void Command()
