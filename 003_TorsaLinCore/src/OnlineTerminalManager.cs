@@ -38,12 +38,6 @@ namespace TorsaLin.Core
         /// <returns></returns>
         public bool Push(TerminalEntity terminal)
         {
-            if (TerminalCollenction.Count >= CoreConfig.Create().MaxTerminalCount)
-            {
-                return false;
-            }
-
-
             lock (LockObject)
             {
                 if (TerminalCollenction.ContainsKey(terminal.TerminalCode))
@@ -52,6 +46,10 @@ namespace TorsaLin.Core
                 }
                 else
                 {
+                    if (TerminalCollenction.Count >= CoreConfig.Create().MaxTerminalCount)
+                    {
+                        return false;
+                    }
                     TerminalCollenction.Add(terminal.TerminalCode, terminal);
                 }
             }
@@ -74,9 +72,12 @@ namespace TorsaLin.Core
         /// <param name="entity"></param>
         public void Update(TerminalEntity entity)
         {
-            if (TerminalCollenction.ContainsKey(entity.TerminalCode))
+            lock (LockObject)
             {
-                TerminalCollenction[entity.TerminalCode] = entity;
+                if (TerminalCollenction.ContainsKey(entity.TerminalCode))
+                {
+                    TerminalCollenction[entity.TerminalCode] = entity;
+                }
             }
         }
 
@@ -136,9 +137,9 @@ namespace TorsaLin.Core
 
 
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    LogProvider.Create().Write(EventType.Exception, "清除终端下线记录失败");
+                    LogProvider.Create().Write(EventType.Exception, "清除终端下线记录失败: " + ex);
                 }
             
             }
@@ -155,7 +156,10 @@ namespace TorsaLin.Core
         {
             TerminalEntity terminal = null;
 
-            TerminalCollenction.TryGetValue(terminalcode, out terminal);
+            lock (LockObject)
+            {
+                TerminalCollenction.TryGetValue(terminalcode, out terminal);
+            }
 
             return terminal;
         }
@@ -166,7 +170,7 @@ namespace TorsaLin.Core
         /// <returns></returns>
         public IEnumerable<TerminalEntity> FindAll()
         {
-            return TerminalCollenction.Values.ToArray();
+            lock (LockObject) { return TerminalCollenction.Values.ToArray(); }
         }
 
         public bool IsRunning { get; protected set; }
@@ -231,7 +235,11 @@ namespace TorsaLin.Core
 
         public void DeleteAll()
         {
-            var items = this.TerminalCollenction.ToArray();
+            KeyValuePair<uint, TerminalEntity>[] items;
+            lock (LockObject)
+            {
+                items = this.TerminalCollenction.ToArray();
+            }
             foreach (var item in items)
             {
                 Delete(item.Key);
