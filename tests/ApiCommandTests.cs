@@ -432,7 +432,7 @@ namespace TorsaLin.Tests
             {
                 terminal.Login();
                 var query = new TerminalOnLineStatus { SEQ = 47, UserFlag = "api-o" };
-                query.TerminalCodes.AddRange(new[] { ApiCommandFixture.Offline, terminal.Code });
+                query.TerminalCodes.AddRange(new[] { ApiCommandFixture.Offline, terminal.Code, terminal.Code }); // a code listed twice is answered once
                 api.Send(query);
             }
             var reply = api.Receive<TerminalOnLineStatusRes>();

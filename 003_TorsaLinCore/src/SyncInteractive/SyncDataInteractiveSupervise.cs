@@ -152,7 +152,7 @@ namespace TorsaLin.Core.SyncInteractive
         protected void TerminalOnlinesQuery(TorsaLin.Utilities.Protocol.BaseTcpProtocolEntity protocol, SyncPoint syncPoint)
         {
             TerminalOnLineStatus apiProtocol = protocol as TerminalOnLineStatus;
-            var dicTerminalcodes = apiProtocol.TerminalCodes.ToDictionary((p) => { return p; });
+            var dicTerminalcodes = apiProtocol.TerminalCodes.Distinct().ToDictionary((p) => { return p; });
             var Onlines = OnlineTerminalManager.Instance.FindAll()
                 .Where(t => dicTerminalcodes.ContainsKey(t.TerminalCode) && t.LastReciveOrSendTime.AddSeconds(CoreConfig.Create().OptionConfig.Activity * 3) > DateTime.Now); //终端通信记录 在 活性时长 的3倍时间内为 在线状态
 
@@ -186,6 +186,10 @@ namespace TorsaLin.Core.SyncInteractive
         protected virtual void Process(TorsaLin.API.Protocols.Entitys.TerminalParameterQuery apiProtocol, TerminalEntity terminalEntity, SyncPoint syncpoint)
         {
             var protocol = TranslationToTerminalProtocol(apiProtocol);
+            if (protocol == null)
+            {
+                return;
+            }
             protocol.TerminalCode = apiProtocol.TerminalCode;
             protocol.Seq = terminalEntity.SEQ;
             //发送指令到 方法 队列 添加指令到等待应答队列
