@@ -83,7 +83,11 @@ namespace TorsaLin.Core
         }
         protected virtual void CycleCheck()
         {
-            var arry = commands.ToArray();
+            KeyValuePair<uint, List<CommandEntity>>[] arry;
+            lock (commands)
+            {
+                arry = commands.ToArray();
+            }
             foreach (var o in arry)
             {
                 if (o.Value != null)
@@ -117,23 +121,23 @@ namespace TorsaLin.Core
         public bool AddCommand(uint teriminalCode, CommandEntity cmd)
         {
             List<CommandEntity> val;
-            if (commands.TryGetValue(teriminalCode, out val))
+            lock (commands)
             {
-                lock (val)
+                if (commands.TryGetValue(teriminalCode, out val))
                 {
+                    lock (val)
+                    {
+                        val.Add(cmd);
+                    }
+                    return true;
+                }
+                else
+                {
+                    val = new List<CommandEntity>();
                     val.Add(cmd);
-                }
-                return true;
-            }
-            else
-            {
-                val = new List<CommandEntity>();
-                lock (commands)
-                {
                     commands.Add(teriminalCode, val);
+                    return true;
                 }
-                val.Add(cmd);
-                return true;
             }
         }
         /// <summary>
@@ -146,7 +150,7 @@ namespace TorsaLin.Core
         {
             List<CommandEntity> outs = null;
             List<CommandEntity> val;
-            if (commands.TryGetValue(teriminalCode, out val))
+            if (TryGetCommands(teriminalCode, out val))
             {
                 lock (val)
                 {
@@ -156,6 +160,11 @@ namespace TorsaLin.Core
                 }
             }
             return outs;
+        }
+
+        public bool TryGetCommands(uint teriminalCode, out List<CommandEntity> val)
+        {
+            lock (commands) return commands.TryGetValue(teriminalCode, out val);
         }
 
     }

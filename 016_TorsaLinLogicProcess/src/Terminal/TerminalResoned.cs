@@ -44,7 +44,7 @@ namespace TorsaLin.Logic.Process.Terminal
       terminalEntity.CurrentSocket = sourceEntity.Handler;
       terminalEntity.RemoteIpEP = sourceEntity.Point;
       List<CommandEntity> commandEntityList = (List<CommandEntity>) null;
-      if (TerminalCmmmandManager.Instance.Commands.TryGetValue(protocolEntity.TerminalCode, out commandEntityList) && commandEntityList != null && commandEntityList.Count > 0)
+      if (TerminalCmmmandManager.Instance.TryGetCommands(protocolEntity.TerminalCode, out commandEntityList) && commandEntityList != null && commandEntityList.Count > 0)
       {
         if (sourceEntity.ContextDictionary == null)
           sourceEntity.ContextDictionary = new Dictionary<string, object>();

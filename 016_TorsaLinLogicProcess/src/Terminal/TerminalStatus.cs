@@ -41,7 +41,7 @@ namespace TorsaLin.Logic.Process.Terminal
             terminalEntity.LastReciveOrSendTime = DateTime.Now;
             terminalEntity.LastReciveSEQ = queryStatusResult.Seq;
             List<CommandEntity> entitys = null;
-            if (TerminalCmmmandManager.Instance.Commands.TryGetValue(queryStatusResult.TerminalCode, out entitys))
+            if (TerminalCmmmandManager.Instance.TryGetCommands(queryStatusResult.TerminalCode, out entitys))
             {
                 entitys = entitys.FindAll((entity) => entity.SEQ == queryStatusResult.Seq);
             }
