@@ -109,9 +109,9 @@ namespace TorsaLin.Core.TerminalSend.MappedFile
             if (syncPoint.CanUser)
             {
                 string tag = persistence.GetKey(syncPoint.TagName);
-                if (Sendtasks.ContainsKey(tag))
+                SendTagsBuffer per;
+                if (Sendtasks.TryGetValue(tag, out per) && per != null)
                 {
-                    SendTagsBuffer per = Sendtasks[tag];
                     if (!per.CanRun && per.Task !=null && per.Task.Status != TaskStatus.Running)
                     {
                         per.Task.CanToKen.Cancel();
