@@ -272,6 +272,8 @@ namespace TorsaLin.Core.TerminalSend.MappedFile
 
         long offset = 0;
 
+        private readonly object syncRoot = new object();
+
         protected Factory()
         {
             access = MemoryMappedFileOperater.Instance.AccessorView;
@@ -309,56 +311,77 @@ namespace TorsaLin.Core.TerminalSend.MappedFile
         /// <returns></returns>
         public MString CreateMString(int maxStringLen = 512)
         {
-            var result = new MString(offset, access, maxStringLen);
-            CheckOut(result.FileMaxLength);
-            Interlocked.Add(ref offset, result.FileMaxLength);
-            return result;
+            lock (syncRoot)
+            {
+                var result = new MString(offset, access, maxStringLen);
+                CheckOut(result.FileMaxLength);
+                Interlocked.Add(ref offset, result.FileMaxLength);
+                return result;
+            }
         }
 
         public MInt CreateMInt()
         {
-            var result = new MInt(offset, access);
-            CheckOut(4);
-            Interlocked.Add(ref offset, 4);
-            return result;
+            lock (syncRoot)
+            {
+                var result = new MInt(offset, access);
+                CheckOut(4);
+                Interlocked.Add(ref offset, 4);
+                return result;
+            }
         }
 
         public MDouble CreateMDouble()
         {
-            var result = new MDouble(offset, access);
-            CheckOut(8);
-            Interlocked.Add(ref offset, 8);
-            return result;
+            lock (syncRoot)
+            {
+                var result = new MDouble(offset, access);
+                CheckOut(8);
+                Interlocked.Add(ref offset, 8);
+                return result;
+            }
         }
 
         public MFloat CreateMFloat()
         {
-            var result = new MFloat(offset, access);
-            CheckOut(4);
-            Interlocked.Add(ref offset, 4);
-            return result;
+            lock (syncRoot)
+            {
+                var result = new MFloat(offset, access);
+                CheckOut(4);
+                Interlocked.Add(ref offset, 4);
+                return result;
+            }
         }
 
         public MDateTime CreateMDateTime()
         {
-            var result = new MDateTime(offset, access);
-            CheckOut(8);
-            Interlocked.Add(ref offset, 8);
-            return result;
+            lock (syncRoot)
+            {
+                var result = new MDateTime(offset, access);
+                CheckOut(8);
+                Interlocked.Add(ref offset, 8);
+                return result;
+            }
         }
         public MLong CreateMLong()
         {
-            var result = new MLong(offset, access);
-            CheckOut(8);
-            Interlocked.Add(ref offset, 8);
-            return result;
+            lock (syncRoot)
+            {
+                var result = new MLong(offset, access);
+                CheckOut(8);
+                Interlocked.Add(ref offset, 8);
+                return result;
+            }
         }
         public MBool CreateMBool()
         {
-            var result = new MBool(offset, access);
-            CheckOut(1);
-            Interlocked.Add(ref offset, 1);
-            return result;
+            lock (syncRoot)
+            {
+                var result = new MBool(offset, access);
+                CheckOut(1);
+                Interlocked.Add(ref offset, 1);
+                return result;
+            }
         }
 
         protected void CheckOut(long len)
@@ -400,7 +423,7 @@ namespace TorsaLin.Core.TerminalSend.MappedFile
     /// <summary>
     /// 自定义的结果类
     /// </summary>
-    public class MDouble : BaseDataType<Int32>
+    public class MDouble : BaseDataType<double>
     {
         public MDouble(long offset, MemoryMappedViewAccessor access)
             : base(offset, access)
