@@ -99,11 +99,11 @@ namespace TorsaLin.Protocol.Manager
                 offset = offset + 2;
                 currentOffset = currentOffset + 2;
                 Dictionary<ushort, IUnitMethod> funcList;
-                InstanceProtocolManager.UnitMethods.TryGetValue(messageObj.Afn, out funcList);
+                lock (InstanceProtocolManager.UnitMethods) { InstanceProtocolManager.UnitMethods.TryGetValue(messageObj.Afn, out funcList); }
                 if (funcList != null)
                 {
                     IUnitMethod userUnitMethod;
-                    funcList.TryGetValue(fn, out userUnitMethod);
+                    lock (InstanceProtocolManager.UnitMethods) { funcList.TryGetValue(fn, out userUnitMethod); }
                     if (userUnitMethod != null)
                     {
                         int oldOffset = offset;

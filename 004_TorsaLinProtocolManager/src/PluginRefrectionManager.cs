@@ -885,14 +885,18 @@ namespace TorsaLin.Protocol.Manager
         public IUnitMethod GetMethod(byte afn, ushort fn)
         {
             Dictionary<ushort, IUnitMethod> dicFN;
-            this.UnitMethods.TryGetValue(afn, out dicFN);
-            if (dicFN != null)
+            Dictionary<byte, Dictionary<ushort, IUnitMethod>> unitMethods = this.UnitMethods;
+            lock (unitMethods)
             {
-                IUnitMethod method;
-                dicFN.TryGetValue(fn, out method);
-                if (method != null)
+                unitMethods.TryGetValue(afn, out dicFN);
+                if (dicFN != null)
                 {
-                    return method;
+                    IUnitMethod method;
+                    dicFN.TryGetValue(fn, out method);
+                    if (method != null)
+                    {
+                        return method;
+                    }
                 }
             }
             return null;
@@ -904,11 +908,11 @@ namespace TorsaLin.Protocol.Manager
         {
 
             Dictionary<ushort, IUdpUnitLogic> dicFN;
-                this.UnitLogicMethods.TryGetValue(afn, out dicFN);
+                lock (this.UnitLogicMethods) { this.UnitLogicMethods.TryGetValue(afn, out dicFN); }
             if (dicFN != null)
             {
                 IUdpUnitLogic method;
-                dicFN.TryGetValue(fn, out method);
+                lock (this.UnitLogicMethods) { dicFN.TryGetValue(fn, out method); }
                 if (method != null)
                 {
                     return method;
@@ -922,14 +926,14 @@ namespace TorsaLin.Protocol.Manager
         public IUdpLogic GetUDPLogic(byte afn)
         {
             IUdpLogic m;
-            this.UDPLogicDictionary.TryGetValue(afn, out m);
+            lock (this.UDPLogicDictionary) { this.UDPLogicDictionary.TryGetValue(afn, out m); }
             if (m != null){ return m; }
             return null;
         }
         public ITcpLogic GetTcpLogic(ushort MSGSEQ)
         {
             ITcpLogic m;
-            this.TcpLogicDictionary.TryGetValue(MSGSEQ, out m);
+            lock (this.TcpLogicDictionary) { this.TcpLogicDictionary.TryGetValue(MSGSEQ, out m); }
             if (m != null) { return m; }
             return null;
         }
@@ -938,7 +942,7 @@ namespace TorsaLin.Protocol.Manager
         public ITcpParse GetTcpParse(ushort MSGSEQ)
         {
             ITcpParse m;
-            this.TcpParseDictionary.TryGetValue(MSGSEQ, out m);
+            lock (this.TcpParseDictionary) { this.TcpParseDictionary.TryGetValue(MSGSEQ, out m); }
             if (m != null) { return m; }
             return null;
         }
@@ -946,7 +950,7 @@ namespace TorsaLin.Protocol.Manager
         public ITranslation GetTranslation(byte afn)
         {
             ITranslation m;
-            this.TranslationTreminalDictionary.TryGetValue(afn, out m);
+            lock (this.TranslationTreminalDictionary) { this.TranslationTreminalDictionary.TryGetValue(afn, out m); }
             if (m != null) { return m; }
             return null;
         }
@@ -954,7 +958,7 @@ namespace TorsaLin.Protocol.Manager
         {
          
             ITranslation m;
-            this.TranslationApiDictionary.TryGetValue(MSGSEQ, out m);
+            lock (this.TranslationApiDictionary) { this.TranslationApiDictionary.TryGetValue(MSGSEQ, out m); }
             if (m != null) { return m; }
             return null;
         }
