@@ -126,10 +126,11 @@ namespace TorsaLin.Utilities.BaseSocket
 
                 catch (Exception e)
                 {
-                    LogProvider.Create().Write(EventType.Information,
+                    LogProvider.Create().Write(EventType.Error,
                         string.Format("{0},邦定[ sock.tcp://{1} ]监听时出错,端口可能已经补占用。{2}", 100,
                             new IPEndPoint(ipAddress, port),
                             e));
+                    return;
                 }
                 DoAcceptAsync(null);
                 LogProvider.Create().Write(EventType.Information,
@@ -144,7 +145,9 @@ namespace TorsaLin.Utilities.BaseSocket
         /// <returns>成功退出</returns>
         public bool Stop()
         {
-            foreach (KeyValuePair<string, SocketAsyncEventArgs> keyValuePair in clients.ToArray())
+            KeyValuePair<string, SocketAsyncEventArgs>[] snapshot;
+            lock (LockObject) { snapshot = clients.ToArray(); }
+            foreach (KeyValuePair<string, SocketAsyncEventArgs> keyValuePair in snapshot)
             {
                 try
                 {
@@ -169,7 +172,7 @@ namespace TorsaLin.Utilities.BaseSocket
         {
             SocketAsyncEventArgs socketAsyncEventArgse;
             string key = ep.ToString();
-            Clients.TryGetValue(key, out socketAsyncEventArgse);
+            lock (LockObject) { Clients.TryGetValue(key, out socketAsyncEventArgse); }
             if (socketAsyncEventArgse != null)
             {
                 CloseClientConnection(socketAsyncEventArgse, key);
@@ -213,8 +216,9 @@ namespace TorsaLin.Utilities.BaseSocket
             if (e.AcceptSocket != null)
             {
                 SocketAsyncEventArgs readEventArgs = RentReveiveSocketArgs();
-                if (currentConnectionCount > CoreConfig.Create().MaxTerminalCount)
+                if (currentConnectionCount >= CoreConfig.Create().MaxTerminalCount)
                 {
+                    readEventArgs.UserToken = e.AcceptSocket;
                     CloseClientConnection(readEventArgs);
                 }
                 else
@@ -278,7 +282,7 @@ namespace TorsaLin.Utilities.BaseSocket
                 {
                     if (!soc.ReceiveAsync(e))
                     {
-                        IO_ReceiveComleted(soc, e);
+                        Task.Factory.StartNew(() => IO_ReceiveComleted(soc, e));
                     }
                 }
                 catch (InvalidOperationException ex)
@@ -314,6 +318,7 @@ namespace TorsaLin.Utilities.BaseSocket
                     if (e.BytesTransferred == 0)
                     {
                         CloseClientConnection(e);
+                        return;
                     }
                 }
             }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using torsaLin.Logs;
 
 namespace TorsaLin.Utilities.BaseSocket
@@ -108,7 +109,8 @@ namespace TorsaLin.Utilities.BaseSocket
         /// <returns></returns>
         public bool Stop()
         {
-            var copy = clients.ToArray();
+            KeyValuePair<string, SocketAsyncEventArgs>[] copy;
+            lock (LockObject) { copy = clients.ToArray(); }
             for (int p = 0; p < copy.Length; p++)
             {
                 var key = copy[p];
@@ -133,7 +135,7 @@ namespace TorsaLin.Utilities.BaseSocket
         {
             SocketAsyncEventArgs client = null;
             string address = ep.ToString();
-            Clients.TryGetValue(address, out client);
+            lock (LockObject) { Clients.TryGetValue(address, out client); }
             if (client != null)
             {
                 //关闭连接
@@ -177,8 +179,9 @@ namespace TorsaLin.Utilities.BaseSocket
             if (e.AcceptSocket != null)
             {
                 var receiveArgs = RentReveiveSocketArgs();
-                if (currentConnectionCount > CoreConfig.Create().MaxTerminalCount)
+                if (currentConnectionCount >= CoreConfig.Create().MaxTerminalCount)
                 {
+                    receiveArgs.UserToken = e.AcceptSocket;
                     CloseClientConnection(receiveArgs);
                 }
                 else
@@ -234,7 +237,7 @@ namespace TorsaLin.Utilities.BaseSocket
                 try
                 {
                     if (!ep.ReceiveAsync(e))
-                        IO_ReceiveComleted(ep, e);
+                        Task.Factory.StartNew(() => IO_ReceiveComleted(ep, e));
                 }
                 catch (InvalidOperationException ex)
                 {
