@@ -46,6 +46,11 @@ namespace TorsaLin.Utilities.BaseSocket
         private readonly ManualResetEvent SendWaitHander = new ManualResetEvent(false);
 
         /// <summary>
+        /// 发送同步对象。
+        /// </summary>
+        private readonly object SendLock = new object();
+
+        /// <summary>
         /// 客户端缓冲大小。
         /// SET BUFFER SIZE.
         /// </summary>
@@ -165,53 +170,56 @@ namespace TorsaLin.Utilities.BaseSocket
             {
                 return false;
             }
-            // Send_Arg is created lazily per connection: Connect disposes and nulls it, so the
-            // first Send after each reconnect builds a new args object tied to the current socket.
-            if (Send_Arg == null)
+            lock (SendLock)
             {
-                Send_Arg = new SocketAsyncEventArgs
-                               {
-                                    RemoteEndPoint = _Point,
-                                    UserToken = CurrentHandler
-                               };
-
-                Send_Arg.Completed += Send_Arg_Completed;
-            }
-
-            try
-            {
-                // The whole array is wrapped as a single segment, so a 10-byte message is handed
-                // to the socket as one 10-byte write.
-                Send_Arg.BufferList = new ArraySegment<byte>[] { new ArraySegment<byte>(Message) };
-                SendWaitHander.Reset();
-
-                // A true return means the write is pending; the calling thread then blocks until
-                // Send_Arg_Completed sets SendWaitHander, so Send returns only after the write has
-                // finished.
-                if (CurrentHandler.SendAsync(Send_Arg))
+                // Send_Arg is created lazily per connection: Connect disposes and nulls it, so the
+                // first Send after each reconnect builds a new args object tied to the current socket.
+                if (Send_Arg == null)
                 {
-                    SendWaitHander.WaitOne();
+                    Send_Arg = new SocketAsyncEventArgs
+                                   {
+                                        RemoteEndPoint = _Point,
+                                        UserToken = CurrentHandler
+                                   };
+
+                    Send_Arg.Completed += Send_Arg_Completed;
                 }
-                else
+
+                try
                 {
-                    SendWaitHander.Set();
+                    // The whole array is wrapped as a single segment, so a 10-byte message is handed
+                    // to the socket as one 10-byte write.
+                    Send_Arg.BufferList = new ArraySegment<byte>[] { new ArraySegment<byte>(Message) };
+                    SendWaitHander.Reset();
+
+                    // A true return means the write is pending; the calling thread then blocks until
+                    // Send_Arg_Completed sets SendWaitHander, so Send returns only after the write has
+                    // finished.
+                    if (CurrentHandler.SendAsync(Send_Arg))
+                    {
+                        SendWaitHander.WaitOne();
+                    }
+                    else
+                    {
+                        SendWaitHander.Set();
+                        return Send_Arg.SocketError == SocketError.Success;
+                    }
+                }
+                catch (SocketException e)
+                {
+                    // Send exceptions are only logged and turned into a false result; they do not
+                    // start a reconnect.
+                    torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Error, string.Format("{0},与服务器 {1} 连接断开 {2} .", 1001, _Point, e.Message));
                     return false;
                 }
-            }
-            catch (SocketException e)
-            {
-                // Send exceptions are only logged and turned into a false result; they do not
-                // start a reconnect.
-                torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Error, string.Format("{0},与服务器 {1} 连接断开 {2} .", 1001, CurrentHandler.RemoteEndPoint, e.Message));
-                return false;
-            }
-            catch (Exception e)
-            {
-                torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Error, string.Format("{0},与服务器 {1} 连接断开 {2} .", 1001, CurrentHandler.RemoteEndPoint, e.Message));
-                return false;
-            }
+                catch (Exception e)
+                {
+                    torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Error, string.Format("{0},与服务器 {1} 连接断开 {2} .", 1001, _Point, e.Message));
+                    return false;
+                }
 
-            return true;
+                return true;
+            }
         }
 
         #endregion Public Method
@@ -246,10 +254,13 @@ namespace TorsaLin.Utilities.BaseSocket
                 Connect_Arg = null;
             }
 
-            if (Send_Arg != null)
+            lock (SendLock)
             {
-                Send_Arg.Dispose();
-                Send_Arg = null;
+                if (Send_Arg != null)
+                {
+                    Send_Arg.Dispose();
+                    Send_Arg = null;
+                }
             }
 
             if (Recive_Arg != null)
@@ -269,12 +280,12 @@ namespace TorsaLin.Utilities.BaseSocket
 
                 Connect_Arg.Completed += Connect_Arg_Completed;
                 // A false return means the connect finished synchronously and
-                // Connect_Arg_Completed will not be raised; this branch waits three seconds and
-                // starts a new attempt.
+                // Connect_Arg_Completed will not be raised; this branch hands the result to
+                // Connect_Arg_Completed on a pool thread.
                 if (CurrentHandler.ConnectAsync(Connect_Arg) == false)
                 {
-                    Thread.Sleep(3000);
-                    Connect();
+                    SocketAsyncEventArgs args = Connect_Arg;
+                    ThreadPool.QueueUserWorkItem(state => Connect_Arg_Completed(null, args));
                 }
             }
             catch (Exception ex)
@@ -359,7 +370,8 @@ namespace TorsaLin.Utilities.BaseSocket
             {
                 if (CurrentHandler.ReceiveAsync(Recive_Arg) == false)
                 {
-                    Recive();
+                    SocketAsyncEventArgs args = Recive_Arg;
+                    ThreadPool.QueueUserWorkItem(state => Recive_Arg_Completed(null, args));
                 }
             }
             catch (SocketException Eex)
@@ -368,11 +380,11 @@ namespace TorsaLin.Utilities.BaseSocket
                 // closed without shutdown and a reconnect starts before the error is logged.
                 Close(1);
                 Connect();
-                torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Error, string.Format("{0},与服务器 {1} 连接断开 {2} .", 1001, CurrentHandler.RemoteEndPoint, Eex.Message));
+                torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Error, string.Format("{0},与服务器 {1} 连接断开 {2} .", 1001, _Point, Eex.Message));
             }
             catch (Exception ex)
             {
-                torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Error, string.Format("{0},与服务器 {1} 接收数据异常 {2} .", 1001, CurrentHandler.RemoteEndPoint, ex.Message));
+                torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Error, string.Format("{0},与服务器 {1} 接收数据异常 {2} .", 1001, _Point, ex.Message));
             }
         }
 
@@ -450,7 +462,7 @@ namespace TorsaLin.Utilities.BaseSocket
             SocketClientEventArgs arg = new SocketClientEventArgs
             {
                 EventMode = EventMode.WriteEvent,
-                Message = e.Buffer,
+                Message = e.BufferList[0].Array,
                 EventError = EventError.Failed
             };
 
@@ -470,10 +482,10 @@ namespace TorsaLin.Utilities.BaseSocket
             }
             try
             {
-                // Status 0 is the orderly path used by Stop: both directions are shut down and the
-                // client waits one second before closing, while status 1 closes at once. Connect
-                // later disposes and replaces CurrentHandler.
-                if (status == 0)
+                // Status 0 is the orderly path used by Stop: both directions of a connected socket
+                // are shut down and the client waits one second before closing, while status 1
+                // closes at once. Connect later disposes and replaces CurrentHandler.
+                if (status == 0 && CurrentHandler.Connected)
                 {
                     CurrentHandler.Shutdown(SocketShutdown.Both);
                     Thread.Sleep(1000);

@@ -206,7 +206,7 @@ namespace TorsaLin.Utilities.BaseSocket
             {
                 Close(1);
                 Connect();
-                LogProvider.Create().Write(EventType.Error, $"{1001},与服务器 {CurrentHandler.RemoteEndPoint} 连接断开 {ex.Message} .");
+                LogProvider.Create().Write(EventType.Error, $"{1001},与服务器 {_Point} 连接断开 {ex.Message} .");
             }
             catch (Exception ex)
             {
@@ -300,12 +300,12 @@ namespace TorsaLin.Utilities.BaseSocket
             }
             catch (SocketException ex)
             {
-                LogProvider.Create().Write(EventType.Error, $"{1001},与服务器 {CurrentHandler.RemoteEndPoint} 连接断开 {ex.Message} .");
+                LogProvider.Create().Write(EventType.Error, $"{1001},与服务器 {_Point} 连接断开 {ex.Message} .");
                 return false;
             }
             catch (Exception ex)
             {
-                LogProvider.Create().Write(EventType.Error, $"{1001},与服务器 {CurrentHandler.RemoteEndPoint} 连接断开 {ex.Message} .");
+                LogProvider.Create().Write(EventType.Error, $"{1001},与服务器 {_Point} 连接断开 {ex.Message} .");
                 return false;
             }
             return true;
@@ -340,7 +340,7 @@ namespace TorsaLin.Utilities.BaseSocket
                 return;
             try
             {
-                if (status == 0)
+                if (status == 0 && CurrentHandler.Connected)
                 {
                     CurrentHandler.Shutdown(SocketShutdown.Both);
                     Thread.Sleep(1000);
