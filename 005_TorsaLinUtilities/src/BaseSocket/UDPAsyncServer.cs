@@ -142,13 +142,26 @@ namespace TorsaLin.Utilities.BaseSocket
         private void StartListen()
         {
             //create the socket which listens for incoming connections
-            _listeningSocket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
             IPEndPoint localEP = new IPEndPoint(IpAddress, Port);
 
             //绑定IP端点
-            _listeningSocket.Bind(localEP);
-            _listeningSocket.DontFragment = true;
+            try
+            {
+                socket.Bind(localEP);
+                socket.DontFragment = true;
+            }
+            catch
+            {
+                socket.Dispose();
+                throw;
+            }
+            if (_listeningSocket != null)
+            {
+                _listeningSocket.Dispose();
+            }
+            _listeningSocket = socket;
 
             // The three receives are posted from a pool thread so Open returns right after
             // binding; each call starts its own loop, allowing up to three datagrams to be in
@@ -200,9 +213,9 @@ namespace TorsaLin.Utilities.BaseSocket
             {
 
                 //start receiving until error occur
-                if (!_listeningSocket.ReceiveFromAsync(socketArgs))
+                while (!_listeningSocket.ReceiveFromAsync(socketArgs))
                 {
-                    IO_ReceiveComleted(this, socketArgs);
+                    HandleCompleted(socketArgs);
                 }
 
             }
@@ -218,6 +231,12 @@ namespace TorsaLin.Utilities.BaseSocket
 
 
         private void IO_ReceiveComleted(object sender, SocketAsyncEventArgs e)
+        {
+            HandleCompleted(e);
+            StartReceive(e);
+        }
+
+        private void HandleCompleted(SocketAsyncEventArgs e)
         {
             try
             {
@@ -237,7 +256,6 @@ namespace TorsaLin.Utilities.BaseSocket
                     .Create()
                     .Write(EventType.Fail, "UDPServerHelper.BeginRecive（）　方法执行失败。错误：" + ex);
             }
-            StartReceive(e);
         }
 
         private void ProcessReceive(SocketAsyncEventArgs e)
@@ -276,8 +294,17 @@ namespace TorsaLin.Utilities.BaseSocket
 
             if (disposing)
             {
-                _listeningSocket.Shutdown(SocketShutdown.Both);
-                _listeningSocket.Dispose();
+                if (_listeningSocket != null)
+                {
+                    try
+                    {
+                        _listeningSocket.Shutdown(SocketShutdown.Both);
+                    }
+                    catch (SocketException)
+                    {
+                    }
+                    _listeningSocket.Dispose();
+                }
             }
         }
 

@@ -106,10 +106,19 @@ namespace TorsaLin.Utilities.BaseSocket
         /// </summary>
         private void StartListen()
         {
-            _listeningSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             var ep = new IPEndPoint(IpAddress, Port);
-            _listeningSocket.Bind(ep);
-            _listeningSocket.DontFragment = true;
+            try
+            {
+                socket.Bind(ep);
+                socket.DontFragment = true;
+            }
+            catch
+            {
+                socket.Dispose();
+                throw;
+            }
+            _listeningSocket = socket;
             // Three independent receive chains let up to three datagrams be handled at the same
             // time.
             ThreadPool.UnsafeQueueUserWorkItem(o =>
