@@ -41,6 +41,8 @@ namespace TorsaLin.Utilities.DataStructure
                 "count", "count必须大于等于0。");
             Check.ThrowIfTrue(data.Length - offset < count,
                 "data.Length-offset必须大于等于count。");
+            Check.ThrowIfTrue(count > this._count,
+                "count必须小于等于Count。");
 
             // Writes into this chunk's array starting at its own Offset, not at index zero.
             Buffer.BlockCopy(data, offset, this._data, this._offset, count);
