@@ -41,8 +41,9 @@ namespace TorsaLin.Utilities.Forwarding
         {
             int count = 0;
             var filePath = _path+"Binding.txt";
-            var file = File.OpenRead(filePath);
-            var sr = new StreamReader(file);
+            using (var file = File.OpenRead(filePath))
+            using (var sr = new StreamReader(file))
+            {
 
             while (!sr.EndOfStream)
             {
@@ -60,7 +61,7 @@ namespace TorsaLin.Utilities.Forwarding
                                          RegexOptions.IgnoreCase)
                        ) continue;
                 var result = Regex.Split(content.Trim(), @"\s+");
-                if (result.Length == 4 || result.Length == 5)
+                if (result.Length == 4)
                 {
                     _beijingBindlist.Add(new Binding
                                              {
@@ -71,7 +72,7 @@ namespace TorsaLin.Utilities.Forwarding
                                                  ProtocolVersion = ProtocolVersion.V1,
                                              });
                 }
-                if (result.Length == 6)
+                if (result.Length == 5 || result.Length == 6)
                 {
                     count++;
                     _beijingBindlist.Add(new Binding
@@ -81,18 +82,20 @@ namespace TorsaLin.Utilities.Forwarding
                         Alias = Int32.Parse(result[2]),
                         PlatLecense = result[3],
                         VinNo =result[4],
-                        ProtocolVersion = result[5].ToLower() == "v1" ? ProtocolVersion.V1 : ProtocolVersion.V2,
+                        ProtocolVersion = result.Length == 5 || result[5].ToLower() == "v1" ? ProtocolVersion.V1 : ProtocolVersion.V2,
                     });
                 }
             }
             sr.Close();
             file.Close();
+            }
         }
         private void LoadBindingPT()
         {
             var filePath = _path + "Binding_PT.txt";
-            var file = File.OpenRead(filePath);
-            var sr = new StreamReader(file);
+            using (var file = File.OpenRead(filePath))
+            using (var sr = new StreamReader(file))
+            {
 
             while (!sr.EndOfStream)
             {
@@ -122,12 +125,14 @@ namespace TorsaLin.Utilities.Forwarding
             }
             sr.Close();
             file.Close();
+            }
         }
         private void LoadServerURL()
         {
             var filePath = _path + "Server.txt";
-            var file = File.OpenRead(filePath);
-            var sr = new StreamReader(file);
+            using (var file = File.OpenRead(filePath))
+            using (var sr = new StreamReader(file))
+            {
             var url = new List<ServerUrl>();
             while (!sr.EndOfStream)
             {
@@ -141,9 +146,9 @@ namespace TorsaLin.Utilities.Forwarding
                     continue;
                 }
                 ServerUrl su = default(ServerUrl);
-                if (Regex.IsMatch(content.Trim(), @"^Host\s+\d\s+\S+$", RegexOptions.IgnoreCase))
+                if (Regex.IsMatch(content.Trim(), @"^Host\s+\d+\s+\S+$", RegexOptions.IgnoreCase))
                 {
-                    var result = Regex.Split(content, @"\s+");
+                    var result = Regex.Split(content.Trim(), @"\s+");
                     if (result.Length >= 2)
                     {
                         if (url.Exists(p => p.PlatFormID == Int32.Parse(result[1])))
@@ -162,9 +167,9 @@ namespace TorsaLin.Utilities.Forwarding
                         }
                     }
                 }
-                if (Regex.IsMatch(content.Trim(), @"^port\s+\d+\s+\d+$", RegexOptions.IgnoreCase))
+                else if (Regex.IsMatch(content.Trim(), @"^port\s+\d+\s+\d+$", RegexOptions.IgnoreCase))
                 {
-                    var result = Regex.Split(content, @"\s+");
+                    var result = Regex.Split(content.Trim(), @"\s+");
                     if (result.Length >= 2)
                     {
                         if (url.Exists(p => p.PlatFormID == Int32.Parse(result[1])))
@@ -182,6 +187,10 @@ namespace TorsaLin.Utilities.Forwarding
                         }
                     }
                 }
+                else
+                {
+                    continue;
+                }
                 if (url.Exists(p => p.PlatFormID == su.PlatFormID))
                 {
                     url.RemoveAll(p => p.PlatFormID == su.PlatFormID);
@@ -191,6 +200,7 @@ namespace TorsaLin.Utilities.Forwarding
             sr.Close();
             file.Close();
             URL = url;
+            }
         }
         public Binding[] GetBinding()
         {
