@@ -39,7 +39,7 @@ namespace TorsaLin.Utilities.Forwarding
             get
             {
                 _seq++;
-                if (_seq > 255) _seq = 1;
+                if (_seq == 0) _seq = 1;
                 return _seq;
             }
         }
