@@ -157,7 +157,7 @@ namespace TorsaLin.Utilities.Forwarding.SydeDor
         public string ParsingLicensePlate(byte[] message, int index, int len)
         {
             var s = System.Text.Encoding.GetEncoding("GB2312").GetString(message, index, len);
-            return System.Text.RegularExpressions.Regex.Replace(s, "^0+", "").ToLower();
+            return System.Text.RegularExpressions.Regex.Replace(s, @"^[0\x00]+", "").ToLower();
         }
     }
 }
