@@ -389,17 +389,17 @@ namespace TorsaLin.Utilities
         {
             get
             {
-                // Increments first and then wraps. From 9, the increment gives 10, the check
-                // resets the counter to 1 and 1 is returned, so single-threaded reads cycle 1
-                // through 9.
-                Interlocked.Increment(ref this._seq);
-                if (this._seq > 9)
+                // Advances and wraps in one atomic step. From 9, the next value is 1, so reads
+                // cycle 1 through 9.
+                int current, next;
+                do
                 {
-                    Interlocked.Exchange(ref this._seq, 1);
+                    current = this._seq;
+                    next = current >= 9 ? 1 : current + 1;
                 }
-                // Reads the field again after the possible reset rather than using the Increment
-                // result, which is how the wrapped value 1 gets returned.
-                return (Byte)this._seq;
+                while (Interlocked.CompareExchange(ref this._seq, next, current) != current);
+                // Returns the value this call stored rather than rereading the field.
+                return (Byte)next;
             }
         }
         /// <summary>
@@ -410,14 +410,16 @@ namespace TorsaLin.Utilities
             get
             {
                 // Same scheme as Seq with a ceiling of 60000. A call at 59999 returns 60000; the
-                // next call reaches 60001, resets the counter and returns 1. 60000 fits in a
-                // ushort (max 65535), so the cast below does not truncate in single-threaded use.
-                Interlocked.Increment(ref this._useq);
-                if (this._useq > 60000)
+                // next call wraps the counter and returns 1. 60000 fits in a ushort (max 65535),
+                // so the cast below does not truncate.
+                int current, next;
+                do
                 {
-                    Interlocked.Exchange(ref this._useq, 1);
+                    current = this._useq;
+                    next = current >= 60000 ? 1 : current + 1;
                 }
-                return (ushort)this._useq;
+                while (Interlocked.CompareExchange(ref this._useq, next, current) != current);
+                return (ushort)next;
             }
 
         }
