@@ -69,7 +69,7 @@ namespace TorsaLin.Utilities
             // The supervisor registers itself in the running list like any worker.
             var task = new TaskEx(new Action(this.CycleCheckTasks)) { ThreadName = "ThreadManager管理线程", StartTime= DateTime.Now, AutoReRun=true };
             task.Start();
-            tasks.Add(task);
+            this.Add(task);
         }
 
         /// <summary>
@@ -137,7 +137,10 @@ namespace TorsaLin.Utilities
         /// </summary>
         public void Add(TaskEx task)
         {
-            this.tasks.Add(task);
+            lock (this.tasks)
+            {
+                this.tasks.Add(task);
+            }
         }
 
     }
