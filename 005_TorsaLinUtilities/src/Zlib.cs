@@ -84,15 +84,14 @@ namespace TorsaLin.Utilities
             }
 
             // Example: 5000 inflated bytes going into a 4096-byte dest copies 4096 bytes, sets
-            // destLen to 4096 and still returns 0, so the return code alone does not reveal
-            // truncation.
+            // destLen to 4096 and returns -1, so the return code reveals truncation.
             int size = Math.Min(newBuffer.Length, dest.Length);   //取最小长度，防止溢出
 
             Buffer.BlockCopy(newBuffer, 0, dest, 0, size);
 
             destLen = (uint)size;
 
-            return 0;
+            return newBuffer.Length > dest.Length ? -1 : 0;
         }
 
 
@@ -111,7 +110,7 @@ namespace TorsaLin.Utilities
             // Inflates the source through Decompress and copies at most dest.Length bytes into
             // dest. It returns the full inflated length, which can exceed what was copied, and
             // leaves destLen unchanged.
-            byte[] otherSideBuffer = Decompress(source);
+            byte[] otherSideBuffer = Decompress(source) ?? new byte[0];
 
             Buffer.BlockCopy(otherSideBuffer, 0, dest, 0, Math.Min(otherSideBuffer.Length, dest.Length));
 
@@ -125,9 +124,9 @@ namespace TorsaLin.Utilities
         /// <returns></returns>
         public static byte[] DCompress(byte[] inputByteArray)
         {
-            // Replaces the shared static Inf on every call, so no inflater state carries over from
-            // an earlier call.
-            Inf = new Inflater(false);
+            // Uses a fresh local inflater on every call, so no inflater state carries over from
+            // an earlier call or is shared between threads.
+            Inflater Inf = new Inflater(false);
 
             if (inputByteArray.Length <= 0)
             {
@@ -138,18 +137,22 @@ namespace TorsaLin.Utilities
 
             Inf.SetInput(inputByteArray);
 
-            // Output comes from a single Inflate call into a scratch buffer 200 times the input
-            // size. For example, 100 input bytes give a 20000-byte buffer, and inflated data
-            // beyond that is not returned.
+            // Output is inflated in chunks through a scratch buffer 200 times the input size
+            // until Inflate yields 0 bytes. For example, 100 input bytes give a 20000-byte buffer.
             byte[] destLen = new byte[inputByteArray.Length * 200];
 
-            int result = Inf.Inflate(destLen);
+            using (MemoryStream resultStream = new MemoryStream())
+            {
+                int result;
+                while ((result = Inf.Inflate(destLen)) > 0)
+                {
+                    resultStream.Write(destLen, 0, result);
+                }
 
-            byte[] zipArr = new byte[result];
+                byte[] zipArr = resultStream.ToArray();
 
-            Buffer.BlockCopy(destLen, 0, zipArr, 0, zipArr.Length);
-
-            return zipArr;
+                return zipArr;
+            }
         }
 
         /// <summary>
