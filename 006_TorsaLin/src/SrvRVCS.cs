@@ -137,6 +137,10 @@ namespace TorsaLin
                         while (true)
                         {
                             string s = Console.ReadLine();
+                            if (s == null)
+                            {
+                                Thread.Sleep(Timeout.Infinite);
+                            }
                             DoCmd(s, cmds);
                         }
                     }
