@@ -63,6 +63,10 @@ namespace TorsaLin.Entities.UnitEntities
                     ety.Latitude = latitude;
                     ety.IcCard = BitConverter.ToString(buff.ReadBytes(ref offset, 16)).Replace("-", string.Empty);
                 }
+                else
+                {
+                    offset += 16;
+                }
             }
 
 
