@@ -99,6 +99,9 @@ namespace TorsaLin.Tests
             var f7 = (RealtimeUpDataEntityF7)units[0x0040];
             Assert.Equal(3, f7.AlarmType);
             Assert.Equal(new DateTime(2026, 12, 18, 9, 15, 0), f7.AlarmBeginTime);
+            // an alarm without a time (all zero) still decodes, its time left unset
+            var noTime = (RealtimeUpDataEntityF7)Decode(Frame(0x41, 0x0C, 2, Unit(0x0040, 0x03, 0, 0, 0, 0, 0, 0))).UnitsDictionary[0x0040];
+            Assert.Equal(DateTime.MinValue, noTime.AlarmBeginTime);
             var f9 = (RealtimeUpDataEntityF9)units[0x0101];
             Assert.Equal(116 + 23.45678 / 60, (double)f9.Longitude, 6);
             Assert.Equal(39 + 54.12345 / 60, (double)f9.Latitude, 6);

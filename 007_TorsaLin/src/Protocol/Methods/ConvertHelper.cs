@@ -140,7 +140,9 @@ namespace TorsaLin.Protocol.Methods
             //创建正则表达式检验时间格式yyyy-mm-dd hh:mm:ss.fff
             if (System.Text.RegularExpressions.Regex.IsMatch(strData, "^20[\\d]{2}-[\\d]{1,2}-[\\d]{1,2} [\\d]{1,2}\\:[\\d]{1,2}\\:[\\d]{1,2}(\\.[\\d]{1,3})?$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
-                objModule.AlarmBeginTime = System.DateTime.Parse(strData);
+                DateTime dt;
+                if (System.DateTime.TryParse(strData, out dt))
+                    objModule.AlarmBeginTime = dt;
             }
         }
 
@@ -578,7 +580,7 @@ namespace TorsaLin.Protocol.Methods
             byte ms = ((byte)message[index + 4]);
 
             //格式化
-            string timeStr = string.Format("{0}-{1}-{2} {3}:{4}:{5}.{6}", yy, mm, dd, hh, mi, ss, ms);
+            string timeStr = string.Format("{0}-{1}-{2} {3}:{4}:{5}.{6:D3}", yy, mm, dd, hh, mi, ss, ms);
             return DateTime.TryParse(timeStr, out result) ? result : DateTime.MinValue;
         }
 
