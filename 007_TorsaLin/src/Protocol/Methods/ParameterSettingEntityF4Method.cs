@@ -75,14 +75,14 @@ namespace TorsaLin.Protocol.Methods
             buff.AddRange(BitConverter.GetBytes(entity.FN));
 
             Int32 coordinateType = coreEntity.CoordinateType;
+            Int32 temp = coreEntity.Coords != null ? coreEntity.Coords.Length : 0;
+            if (coordinateType == 0 || coordinateType == 1)
+            {
+                temp = temp | (coordinateType << 7 & 0xF0);
+            }
+            buff.Add((Byte)temp);
             if (coreEntity.Coords != null && coreEntity.Coords.Length > 0)
             {
-                if (coordinateType == 0 || coordinateType == 1)
-                {
-                    Int32 temp = coordinateType << 7 & 0xF0;
-                    temp = temp | coreEntity.Coords.Length;
-                    buff.Add((Byte)temp);
-                }
                 foreach (var coordinate in coreEntity.Coords)
                 {
                     Byte[] buffLongitude = uintEx.DoubleToBin(coordinate.Longitude);
@@ -118,7 +118,7 @@ namespace TorsaLin.Protocol.Methods
             coreEntity.CoordinateType = orLength >> 7;
             Byte length = (Byte)(orLength & 0x7F);
             Int32 tempOffset = offset;
-            List<Coordinate> coordinates = CoordConvert.ReadCoords(buff, tempOffset, length);
+            List<Coordinate> coordinates = length == 0 ? new List<Coordinate>() : CoordConvert.ReadCoords(buff, tempOffset, length);
             offset = offset + length * 10;
             coreEntity.Coords = coordinates.ToArray();
             coordinates.Clear();
