@@ -269,9 +269,14 @@ namespace MelraNia.GemFire.Cache
       int arrayLen = input.ReadArrayLen();
       if (arrayLen > 0)
       {
-        for (int index = arrayLen; index > 0; index--)
+        IGFSerializable[] items = new IGFSerializable[arrayLen];
+        for (int index = 0; index < arrayLen; index++)
         {
-          this.Push(input.ReadObject());
+          items[index] = input.ReadObject();
+        }
+        for (int index = arrayLen - 1; index >= 0; index--)
+        {
+          this.Push(items[index]);
         }
       }
       return this;
