@@ -127,6 +127,8 @@ namespace TorsaLin.API.Agent
         public static T Convert<T>(this IAgentCondition source) where T : new()
         {
             var t = new T();
+            if (source == null)
+                return t;
             Type sourceType = source == null ? typeof(T) : source.GetType();
             PropertyInfo[] sourceTypePIS = sourceType.GetProperties();
             for (int i = 0; i < sourceTypePIS.Length; i++)
@@ -154,7 +156,10 @@ namespace TorsaLin.API.Agent
         public static IAgentExecuteResult Convert(this IAgentExecuteResult source, IAgentCondition TagAss)
         {
             Type sourceType = source.GetType();
-            IAgentExecuteResult result = (IAgentExecuteResult)Activator.CreateInstance(TagAss.GetType().Assembly.GetType(sourceType.FullName));
+            Type aimType = TagAss.GetType().Assembly.GetType(sourceType.FullName);
+            if (aimType == null)
+                return source;
+            IAgentExecuteResult result = (IAgentExecuteResult)Activator.CreateInstance(aimType);
             PropertyInfo[] sourceTypePIS = sourceType.GetProperties();
             for (int i = 0; i < sourceTypePIS.Length; i++)
             {
