@@ -381,27 +381,29 @@ namespace TorsaLin.API.Agent.Framework
                     // The bytes must be gzip data, because they go straight into a decompressing
                     // GZipStream; anything else makes Read throw.
                     byte[] bytes = AgentProtocolHelper.ToBytes(result.AgentResult);
-                    MemoryStream ms = new MemoryStream(bytes);
-                    GZipStream gzipdecompress = new GZipStream(ms, CompressionMode.Decompress);
-                    MemoryStream mss = new MemoryStream();
-                    // Decompresses in 2048-byte chunks. For 5000 decompressed bytes, the reads
-                    // might return 2048, 2048 and 904, and then 0, which ends the loop.
-                    byte[] uncompess = new byte[2048];
-                    int lenght = 0;
-                    while ((lenght = gzipdecompress.Read(uncompess, 0, uncompess.Length)) > 0)
+                    using (MemoryStream ms = new MemoryStream(bytes))
+                    using (GZipStream gzipdecompress = new GZipStream(ms, CompressionMode.Decompress))
+                    using (MemoryStream mss = new MemoryStream())
                     {
-                        mss.Write(uncompess, 0, lenght);
+                        // Decompresses in 2048-byte chunks. For 5000 decompressed bytes, the reads
+                        // might return 2048, 2048 and 904, and then 0, which ends the loop.
+                        byte[] uncompess = new byte[2048];
+                        int lenght = 0;
+                        while ((lenght = gzipdecompress.Read(uncompess, 0, uncompess.Length)) > 0)
+                        {
+                            mss.Write(uncompess, 0, lenght);
+                        }
+                        // Rewinding is needed because writing left the position at the end; without
+                        // it, Deserialize would find no data.
+                        mss.Position = 0;
+                        // The cast succeeds only if the serializer registered under this name was
+                        // built for TResult; otherwise it throws InvalidCastException.
+                        resultExecuteResult = (TResult)serializerResult.Deserialize(mss);
+                        ms.Close();
+                        ms.Dispose();
+                        mss.Close();
+                        mss.Dispose();
                     }
-                    // Rewinding is needed because writing left the position at the end; without
-                    // it, Deserialize would find no data.
-                    mss.Position = 0;
-                    // The cast succeeds only if the serializer registered under this name was
-                    // built for TResult; otherwise it throws InvalidCastException.
-                    resultExecuteResult = (TResult)serializerResult.Deserialize(mss);
-                    ms.Close();
-                    ms.Dispose();
-                    mss.Close();
-                    mss.Dispose();
                 }
             }
             else
@@ -409,7 +411,10 @@ namespace TorsaLin.API.Agent.Framework
                 // Gives the caller an object rather than null when there is no result text,
                 // carrying ErrorInfo from the protocol reply.
                 resultExecuteResult = new TResult();
-                resultExecuteResult.ErrorInfo = result.ErrorInfo;
+                if (null != result)
+                {
+                    resultExecuteResult.ErrorInfo = result.ErrorInfo;
+                }
             }
             return resultExecuteResult;
         }
