@@ -156,7 +156,7 @@ namespace TorsaLin.API.Protocols.Parses
             }
             else
             {
-                Snd_Buffer.AddRange(BitConverter.GetBytes((UInt16)entity.PassthroughContext.Length));
+                Snd_Buffer.AddRange(BitConverter.GetBytes((UInt16)Math.Min(entity.PassthroughContext.Length, 0xffff)));
                 if (entity.PassthroughContext.Length > 0xffff)
                 {
                     Snd_Buffer.AddRange(entity.PassthroughContext.Take(0xffff));
@@ -194,7 +194,7 @@ namespace TorsaLin.API.Protocols.Parses
             }
             else
             {
-                Snd_Buffer.AddRange(BitConverter.GetBytes((UInt16)entity.StatusData.Length));
+                Snd_Buffer.AddRange(BitConverter.GetBytes((UInt16)Math.Min(entity.StatusData.Length, 0xffff)));
                 if (entity.StatusData.Length > 0xffff)
                 {
                     Snd_Buffer.AddRange(entity.StatusData.Take(0xffff));
@@ -210,7 +210,7 @@ namespace TorsaLin.API.Protocols.Parses
             }
             else
             {
-                Snd_Buffer.AddRange(BitConverter.GetBytes((UInt16)entity.GPSData.Length));
+                Snd_Buffer.AddRange(BitConverter.GetBytes((UInt16)Math.Min(entity.GPSData.Length, 0xffff)));
                 if (entity.GPSData.Length > 0xffff)
                 {
                     Snd_Buffer.AddRange(entity.GPSData.Take(0xffff));
@@ -226,7 +226,7 @@ namespace TorsaLin.API.Protocols.Parses
             }
             else
             {
-                Snd_Buffer.AddRange(BitConverter.GetBytes((UInt16)entity.DynamicData.Length));
+                Snd_Buffer.AddRange(BitConverter.GetBytes((UInt16)Math.Min(entity.DynamicData.Length, 0xffff)));
                 if (entity.DynamicData.Length > 0xffff)
                 {
                     Snd_Buffer.AddRange(entity.DynamicData.Take(0xffff));
@@ -284,7 +284,10 @@ namespace TorsaLin.API.Protocols.Parses
                 if (entity.RealExpand.Exmsg == 0)
                     return;
                 if (entity.RealExpand.Expand == null)
+                {
+                    Snd_Buffer.AddRange(new byte[10]);
                     return;
+                }
                 Snd_Buffer.AddRange(BitConverter.GetBytes(entity.RealExpand.Expand.ExDatamsg));
                 var buff = entity.RealExpand.Expand.ToJson();
                 var pos = Snd_Buffer.Count;
