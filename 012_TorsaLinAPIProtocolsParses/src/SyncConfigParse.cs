@@ -66,6 +66,9 @@ namespace TorsaLin.API.Protocols.Parses
             else
             {
                 byte[] _bytesTmp = Encoding.UTF8.GetBytes(_syncConfigEntity.Remark);
+                int _remarkCount = _bytesTmp.Length > 255 ? 255 : _bytesTmp.Length;
+                while (_remarkCount > 0 && _remarkCount < _bytesTmp.Length && (_bytesTmp[_remarkCount] & 0xC0) == 0x80) _remarkCount--;
+                if (_remarkCount < _bytesTmp.Length) Array.Resize(ref _bytesTmp, _remarkCount);
                 _remarkLength = (byte)_bytesTmp.Length;
                 _msgContext.Add(_remarkLength);
                 _msgContext.AddRange(_bytesTmp);
