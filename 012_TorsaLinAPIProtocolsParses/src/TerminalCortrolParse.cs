@@ -59,6 +59,7 @@ namespace TorsaLin.API.Protocols.Parses
                             else
                             {
                                 byte[] _bytesTmp = Encoding.UTF8.GetBytes(_delSdFileORDir.FileName);
+                                if (_bytesTmp.Length > byte.MaxValue) return null;
                                 _fileNameLength = (byte)_bytesTmp.Length;
                                 _msgContext.Add(_fileNameLength);
                                 _msgContext.AddRange(_bytesTmp);

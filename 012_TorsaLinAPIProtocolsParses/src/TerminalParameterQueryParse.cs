@@ -57,6 +57,7 @@ namespace TorsaLin.API.Protocols.Parses
                                 else
                                 {
                                     byte[] fileNameBytes = Encoding.UTF8.GetBytes(item10.UploadFileName);
+                                    if (fileNameBytes.Length > byte.MaxValue) return null;
                                     filenameByteLength = (byte)fileNameBytes.Length;
 
                                     listMessageBody.Add(filenameByteLength);

@@ -45,6 +45,7 @@ namespace TorsaLin.API.Protocols.Parses.FileTransfer
             else
             {
                 byte[] filenameBytes = Encoding.UTF8.GetBytes(e.FileName);
+                if (filenameBytes.Length > byte.MaxValue) return null;
                 filenameLen = (byte)filenameBytes.Length;
                 list.Add(filenameLen);
                 list.AddRange(filenameBytes);
