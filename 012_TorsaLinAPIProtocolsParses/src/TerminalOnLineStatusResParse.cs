@@ -31,7 +31,7 @@ namespace TorsaLin.API.Protocols.Parses
             //报文体分界位置
             int _msgHeaderPos = _msgContext.Count;
 
-            int _length =_entity.TerminalCodes.Count;
+            int _length = Math.Min(_entity.TerminalCodes.Count, 8000);
             byte[] _lengthBytes = BitConverter.GetBytes(Convert.ToUInt16(_length));
             _msgContext.AddRange(_lengthBytes);
             int _bodyContextCycles = (_length > 8000 ? 8000 : _length);
