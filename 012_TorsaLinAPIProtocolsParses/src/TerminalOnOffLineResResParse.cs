@@ -36,7 +36,7 @@ namespace TorsaLin.API.Protocols.Parses
             int _msgHeaderPos = _msgContext.Count;
 
             int _length =_entity.TerminalCodes.Count;
-            byte[] _lengthBytes = BitConverter.GetBytes(Convert.ToUInt16(_length));
+            byte[] _lengthBytes = BitConverter.GetBytes(Convert.ToUInt16(_length > 8000 ? 8000 : _length));
             _msgContext.AddRange(_lengthBytes);
             int _bodyContextCycles = (_length > 8000 ? 8000 : _length);
             for (int i = 0; i < _bodyContextCycles; i++)
