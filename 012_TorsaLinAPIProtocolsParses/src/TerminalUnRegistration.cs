@@ -24,9 +24,9 @@ namespace TorsaLin.API.Protocols.Parses
             base.CreateMessageHeader(Entity, ref SndBuffer);
             int count = SndBuffer.Count;
             int num3 = entity.Terminal.Count;
-            collection = BitConverter.GetBytes(Convert.ToUInt16(num3));
-            SndBuffer.AddRange(collection);
             num = (num3 > 0x1f40) ? 0x1f40 : num3;
+            collection = BitConverter.GetBytes(Convert.ToUInt16(num));
+            SndBuffer.AddRange(collection);
             for (int i = 0; i < num; i++)
             {
                 collection = BitConverter.GetBytes(entity.Terminal[i]);
