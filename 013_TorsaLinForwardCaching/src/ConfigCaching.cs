@@ -38,7 +38,8 @@ namespace TorsaLin.Forward.Caching
         #region 属性和字段
 
         /// <summary>
-        /// A reload only adds or replaces entries here and removes none.
+        /// A reload adds or replaces entries here and removes those whose terminal code was not
+        /// loaded.
         /// </summary>
         ConcurrentDictionary<uint, Accessvechile> accessvechileDic = new ConcurrentDictionary<uint, Accessvechile>();
 
@@ -125,10 +126,16 @@ namespace TorsaLin.Forward.Caching
 
         private void DoWork()
         {
-            // An exception rethrown by a loader leaves this loop and ends the task.
+            // A loader logs its own failure; the loop goes on and retries after the next sleep.
             while (_isRunning)
             {
-                ReLoad();
+                try
+                {
+                    ReLoad();
+                }
+                catch (Exception)
+                {
+                }
                 //5分钟加载一次
                 System.Threading.Thread.Sleep(1000 * 60 * 5);
             }
@@ -199,6 +206,15 @@ namespace TorsaLin.Forward.Caching
                         // When rows share a terminal code, the last one in the list is the one
                         // kept.
                         AccessvechileDic.AddOrUpdate(terminalCodel, item, (k, v) => { return item; });
+                    }
+                }
+                HashSet<uint> loadedCodes = new HashSet<uint>(list.Where(p => p.TERMINALCODE != null).Select(p => (uint)p.TERMINALCODE));
+                foreach (uint key in AccessvechileDic.Keys)
+                {
+                    if (!loadedCodes.Contains(key))
+                    {
+                        Accessvechile removed;
+                        AccessvechileDic.TryRemove(key, out removed);
                     }
                 }
             }
