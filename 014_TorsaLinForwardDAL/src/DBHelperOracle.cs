@@ -127,8 +127,10 @@ namespace TorsaLin.Forward.DAL
                 try
                 {
                     connection.Open();
-                    OracleDataAdapter command = new OracleDataAdapter(sqlString, connection);
-                    command.Fill(ds, "ds");
+                    using (OracleDataAdapter command = new OracleDataAdapter(sqlString, connection))
+                    {
+                        command.Fill(ds, "ds");
+                    }
                 }
                 catch (OracleException ex)
                 {
@@ -150,12 +152,16 @@ namespace TorsaLin.Forward.DAL
                 try
                 {
                     connection.Open();
-                    OracleCommand cmd = new OracleCommand(sqlString, connection);
-                    cmd.CommandType = CommandType.Text;
-                    cmd.BindByName = true;
-                    cmd.Parameters.AddRange(paras);
-                    OracleDataAdapter command = new OracleDataAdapter(cmd);
-                    command.Fill(ds, "ds");
+                    using (OracleCommand cmd = new OracleCommand(sqlString, connection))
+                    {
+                        cmd.CommandType = CommandType.Text;
+                        cmd.BindByName = true;
+                        cmd.Parameters.AddRange(paras);
+                        using (OracleDataAdapter command = new OracleDataAdapter(cmd))
+                        {
+                            command.Fill(ds, "ds");
+                        }
+                    }
                 }
                 catch (OracleException ex)
                 {

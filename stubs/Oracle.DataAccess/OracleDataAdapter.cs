@@ -1,12 +1,13 @@
 /*
  * 替身（stand-in）：ODP.NET 的 OracleDataAdapter，用 SQLite 的 SqliteDataAdapter 填 DataSet。
  */
+using System;
 using System.Data;
 using Mono.Data.Sqlite;
 
 namespace Oracle.DataAccess.Client
 {
-    public sealed class OracleDataAdapter
+    public sealed class OracleDataAdapter : IDisposable
     {
         private readonly OracleCommand selectCommand;
 
@@ -33,6 +34,10 @@ namespace Oracle.DataAccess.Client
             {
                 throw new OracleException(e);
             }
+        }
+
+        public void Dispose()
+        {
         }
     }
 }
