@@ -233,7 +233,10 @@ namespace TorsaLin.Core.Test.UdpUnitLogic
                                 cp++;
                             }
                         }
-                        catch { }
+                        catch (Exception taskEx)
+                        {
+                            LogProvider.Create().Write(EventType.Failure, string.Format("短信SOS发送出现问题.{0}", taskEx));
+                        }
                     });
                 }
                 catch (Exception ex)
