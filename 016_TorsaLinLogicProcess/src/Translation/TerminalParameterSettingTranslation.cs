@@ -197,6 +197,7 @@ namespace TorsaLin.Logic.Process.Translation
                         var coors = new List<TorsaLin.API.Protocols.Entitys.Coordinate>();
                         re = new TerminalBorderRegion()
                                  {
+                                     CoordinateType = (byte)entity.CoordinateType,
                                      Coords = coors
                                  };
                         entity.Coords.ToList().ForEach(o=>coors.Add(new TorsaLin.API.Protocols.Entitys.Coordinate()
