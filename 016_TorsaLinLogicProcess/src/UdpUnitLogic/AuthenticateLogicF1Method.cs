@@ -76,7 +76,7 @@ namespace TorsaLin.Logic.Process.UdpUnitLogic
                     {
                         LogProvider.Create().Write(EventType.Error, "终端登录DBC相关数据获取出错:'" + ex);
                     }
-                    tbce.IsBinding = tbce.IsBinding ? tbce.IsBinding : true;
+                    tbce.IsBinding = tbce.IsBinding ? tbce.IsBinding : false;
                 }
                 if (tbce == null)
                 {
