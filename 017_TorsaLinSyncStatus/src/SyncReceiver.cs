@@ -182,6 +182,7 @@ namespace TorsaLin.SyncStatus
                 maxProtocolBinary = _maxProtocolBinary;
 
 
+                IsRuning = true;
                 tasksource = new CancellationTokenSource();
                 CancellationToken token = tasksource.Token;
                 task = new Task(SplictProtocol, token);
@@ -346,10 +347,10 @@ namespace TorsaLin.SyncStatus
                                         {
                                             ProtocolEntityQueue.Enqueue(f);
                                         }
-                                        bytes.Clear();
-
-                                        bytes.AddRange(packageHead);
                                     }
+                                    bytes.Clear();
+
+                                    bytes.AddRange(packageHead);
 
                                     continue;
 
