@@ -229,8 +229,14 @@ namespace TorsaLin.SyncStatus
             //Full: 无修改时 Mono 的 Save() 会把配置写成空的 <configuration />
             ConfigurationObject.Save(ConfigurationSaveMode.Full);
             System.IO.StringWriter writer = new System.IO.StringWriter();
-            XmlSerialize.Serialize(writer, ConfigItems);
-            System.IO.File.WriteAllText(ConfigItemsFileFullPath, writer.ToString());
+            lock (configItems)
+            {
+                XmlSerialize.Serialize(writer, ConfigItems);
+            }
+            if (!string.IsNullOrEmpty(ConfigItemsFileFullPath))
+            {
+                System.IO.File.WriteAllText(ConfigItemsFileFullPath, writer.ToString());
+            }
             writer.Close();
             writer.Dispose();
         }
@@ -407,8 +413,11 @@ namespace TorsaLin.SyncStatus
             int start = 0;
             int.TryParse(PortRange.Split('-')[0], out start);
 
-            int end = 0;
-            int.TryParse(PortRange.Split('-')[1], out end);
+            int end = start + 1;
+            if (PortRange.Split('-').Length > 1)
+            {
+                int.TryParse(PortRange.Split('-')[1], out end);
+            }
 
             foreach (int port in Enumerable.Range(start, end - start))
             {
