@@ -73,7 +73,7 @@ namespace TorsaLin.SyncStatus
         /// </summary>
         public bool Stop()
         {
-            tasksource.Cancel();
+            tasksource?.Cancel();
             task = null;
             return true;
         }
@@ -84,7 +84,8 @@ namespace TorsaLin.SyncStatus
         /// <param name="obj"></param>
         private void SplictProtocol(object obj)
         {
-            while (true)
+            CancellationToken token = (CancellationToken)obj;
+            while (!token.IsCancellationRequested)
             {
                 DoSplicts();
             }
@@ -97,7 +98,8 @@ namespace TorsaLin.SyncStatus
         /// <param name="obj"></param>
         private void ResolveProtocol(object obj)
         {
-            while (true)
+            CancellationToken token = (CancellationToken)obj;
+            while (!token.IsCancellationRequested)
             {
                 DoResolve();
             }
