@@ -156,12 +156,12 @@ namespace TorsaLin.SyncStatus
                     {
                         if (ts_Old == null) continue;
                         //2013-4-10:看看是不是我10自已的本地链路
-                        if (ts_Old.OldLoginedTorsaLin == null || ts_Old.OldLoginedTorsaLin.TagName == syncpoint.TagName)
+                        if (ts_Old.CurrentLoginedTorsaLin == null || ts_Old.CurrentLoginedTorsaLin.TagName == syncpoint.TagName)
                         {
                             ts_Old.Status = onOffLineEnum;//离线
                             ts_Old.CurrentLoginedTorsaLin = null;
                         }
-                        if (ts_Old.OldLoginedTorsaLin != null && syncpoint.TagName != ts_Old.OldLoginedTorsaLin.TagName)
+                        if (ts_Old.CurrentLoginedTorsaLin != null && syncpoint.TagName != ts_Old.CurrentLoginedTorsaLin.TagName)
                         {//旧点登录二次下线（从11器转发的），登录时间超出两倍离线判定时间则下线
                             if (ts_Old.LoginTime.AddSeconds(TerminalOffLineSecond * 2) < DateTime.Now)//如果合乎线下的条件
                             {
