@@ -51,9 +51,8 @@ namespace TorsaLin.SyncStatus
         {
             get
             {
-                Interlocked.Increment(ref _SEQ);
-                if (_SEQ > 15) Interlocked.Exchange(ref _SEQ, 1);
-                return (byte)_SEQ;
+                uint seq = (uint)Interlocked.Increment(ref _SEQ);
+                return (byte)((seq - 1) % 15 + 1);
             }
         }
         /// <summary>
