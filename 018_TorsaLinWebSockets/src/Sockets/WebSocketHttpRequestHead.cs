@@ -72,44 +72,44 @@ namespace TorsaLin.WebSockets.Sockets
                     {
                         case "Origin":
                             Origin = value;
-                            // Dictionary.Add throws ArgumentException if the same header appears
-                            // twice in one request.
-                            _headers.Add(HeadEnum.Origin, value);
+                            // If the same header appears twice in one request, the last value
+                            // is kept.
+                            _headers[HeadEnum.Origin] = value;
                         break;
 
                         case "Sec-WebSocket-Key":
                             Sec_WebSocket_Key = value;
-                            _headers.Add(HeadEnum.Sec_WebSocket_Key, value);
+                            _headers[HeadEnum.Sec_WebSocket_Key] = value;
                             break;
 
                         case "Connection":
                             Connection = value;
-                            _headers.Add(HeadEnum.Connection, value);
+                            _headers[HeadEnum.Connection] = value;
                             break;
 
                         case "Upgrade":
                             Upgrade = value;
-                            _headers.Add(HeadEnum.Upgrade, value);
+                            _headers[HeadEnum.Upgrade] = value;
                             break;
 
                         case "Sec-WebSocket-Version":
                             Sec_WebSocket_Version = value;
-                            _headers.Add(HeadEnum.Sec_WebSocket_Version, value);
+                            _headers[HeadEnum.Sec_WebSocket_Version] = value;
                             break;
 
                         case "User-Agent":
                             User_Agent = value;
-                            _headers.Add(HeadEnum.User_Agent, value);
+                            _headers[HeadEnum.User_Agent] = value;
                             break;
 
                         case "Host":
                             Host = value;
-                            _headers.Add(HeadEnum.Host, value);
+                            _headers[HeadEnum.Host] = value;
                             break;
 
                         case "Cache-Control":
                             Cache_Control = value;
-                            _headers.Add(HeadEnum.Cache_Control, value);
+                            _headers[HeadEnum.Cache_Control] = value;
                             break;
 
                         // Any other header is dropped and cannot be read back through the indexer.
