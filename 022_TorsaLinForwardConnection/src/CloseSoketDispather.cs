@@ -228,7 +228,7 @@ namespace TorsaLin.Forward.Connection
             List<SocketcloseInfo> list = new List<SocketcloseInfo>();
             while (DisposeQueue.TryDequeue(out SocketcloseInfo info))
             {
-                if (info.ShutdownTime.AddSeconds(1.01) < DateTime.Now)
+                if (info.CloseTime.AddSeconds(1.01) < DateTime.Now)
                 {
                     SocketDispose(info);
                 }
