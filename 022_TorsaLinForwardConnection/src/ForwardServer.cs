@@ -140,7 +140,12 @@ namespace TorsaLin.Forward.Connection
                 //安排好连接
                 tarClient.ServerAccept(e.AcceptSocket);
                 //保存一个连接
-                conns.TryAdd(info.EpKey, info);
+                if (!conns.TryAdd(info.EpKey, info))
+                {
+                    //同一EndPoint的旧连接尚未移除，先关闭旧连接再保存新连接
+                    CloseConnection(ep);
+                    conns[info.EpKey] = info;
+                }
                 //如果客户端有加入的，做委托通道委托
                 if (OnAccepted != null)
                 {
