@@ -125,6 +125,10 @@ namespace TorsaLin.Forward.Connection
                     }
                 }
             }
+            catch (Exception)
+            {
+                //单次发送失败不影响后续队列处理
+            }
             finally
             {
                 if (info != null)
@@ -172,7 +176,7 @@ namespace TorsaLin.Forward.Connection
             info.EndPoint = ep;
             info.ProtocolType = protocolType;
             //取得Hash
-            var hash = Math.Abs(identificationCode.GetHashCode());
+            var hash = identificationCode.GetHashCode() & int.MaxValue;
             int code = hash % TaskDic.Count;
             //按Hash找到一个队列
             var task = TaskDic[code];
