@@ -188,7 +188,10 @@ namespace TorsaLin.Forward.Connection
         /// </summary>
         protected void SplictProtocol()
         {
-            IsRuning = true;
+            if (tasksource == null || tasksource.IsCancellationRequested)
+            {
+                return;
+            }
             while (IsRuning)
             {
                 ProcessBytes(true);
@@ -242,10 +245,10 @@ namespace TorsaLin.Forward.Connection
                                         {
                                             ProtocolEntityQueue.Enqueue(protocol);
                                         }
-                                        //去除不需要的数据
-                                        bytes.Clear();
-                                        bytes.AddRange(this.packageHead);
                                     }
+                                    //去除不需要的数据
+                                    bytes.Clear();
+                                    bytes.AddRange(this.packageHead);
                                     continue;
                                 }
                                 else
@@ -356,7 +359,7 @@ namespace TorsaLin.Forward.Connection
                 if (protFrame.Length > this.packageFoot.Length && protFrame.Length > this.packageHead.Length)
                 {
                     //头尾处理
-                    if (protFrame.Length <= 4 || protFrame[0] != 0x7E || protFrame[protFrame.Length - 1] != 0x7E)
+                    if (protFrame.Length <= 4 || !protFrame.Take(this.packageHead.Length).SequenceEqual(this.packageHead) || !protFrame.Skip(protFrame.Length - this.packageFoot.Length).SequenceEqual(this.packageFoot))
                     {
                         return true;
                     }
