@@ -296,8 +296,12 @@ namespace TorsaLin.Forward.Connection
                 catch (Exception ex)
                 {
                     //服务端模式连接到的对像完或出现异常,需要关闭当前Socket,客户端模式只需要关闭数据
-                    GaveBakcReceiveArgs(e.UserToken as ConnState);
-                    Close();
+                    Socket failedSocket = state.SocketHandler;
+                    GaveBakcReceiveArgs(state);
+                    if (failedSocket == Socket)
+                    {
+                        Close();
+                    }
                     LogProvider.Create().Write(EventType.WARN, String.Format("节点:{0},接收数据时出现问题:{1}", this.TargetEndPoint, ex));
                 }
             }
@@ -322,8 +326,14 @@ namespace TorsaLin.Forward.Connection
             }
             else
             {
-                GaveBakcReceiveArgs(e.UserToken as ConnState);
-                Close();
+                ConnState closedState = e.UserToken as ConnState;
+                Socket closedSocket = closedState != null ? closedState.SocketHandler : null;
+                GaveBakcReceiveArgs(closedState);
+                //只有结束的是当前连接时才关闭,旧连接结束不影响已重新建立的连接
+                if (closedState == null || closedSocket == Socket)
+                {
+                    Close();
+                }
                 return;
             }
             ConnState token = e.UserToken as ConnState;
