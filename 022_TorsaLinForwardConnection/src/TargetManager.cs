@@ -75,6 +75,10 @@ namespace TorsaLin.Forward.Connection
                             NextConnTimeCheck(conn.Value);
                         }
                     }
+                    else
+                    {
+                        NextConnTimeCheck(conn.Value);
+                    }
                 }
                 else
                 {
