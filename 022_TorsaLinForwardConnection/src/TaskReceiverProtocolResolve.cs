@@ -57,7 +57,7 @@ namespace TorsaLin.Forward.Connection
         /// </summary>
         public bool Stop()
         {
-            tasksource.Cancel();
+            tasksource?.Cancel();
             task = null;
             return true;
         }
@@ -67,7 +67,7 @@ namespace TorsaLin.Forward.Connection
         /// <param name="obj"></param>
         void SplictProtocol(object obj)
         {
-            while (true)
+            while (!((CancellationToken)obj).IsCancellationRequested)
             {
                 DoSplicts();
             }
@@ -79,7 +79,7 @@ namespace TorsaLin.Forward.Connection
         /// <param name="obj"></param>
         void ResolveProtocol(object obj)
         {
-            while (true)
+            while (!((CancellationToken)obj).IsCancellationRequested)
             {
                 DoResolve();
             }
