@@ -177,7 +177,7 @@ namespace TorsaLin.Forward.Core
         protected void ConvertToOTAEntity()
         {
             //如果原始队列数据量过大,则批量进行处理
-            if (OTAForwardQueue.Count > 1000)
+            if (ForwardDataQueue.Count > 1000)
             {
                 BatchTargetEntityConvert();
             }
