@@ -98,6 +98,10 @@ namespace TorsaLin.Forward.Core
             if (Plugins.TryGetValue(targetDbType, out ConcurrentDictionary<double, IForwardProtocolPlugin> dic))
             {
                 IForwardProtocolPlugin plugin;
+                if (ver == -1)
+                {
+                    return dic.OrderByDescending(p => p.Key).Select(p => p.Value).FirstOrDefault();
+                }
                 dic.TryGetValue(ver, out plugin);
                 return plugin;
             }
@@ -137,7 +141,7 @@ namespace TorsaLin.Forward.Core
             }
             List<IForwardProtocolPlugin> lst = new List<IForwardProtocolPlugin>();
 
-            Func<Type, bool> func = p => p.GetInterface(typeof(IForwardProtocolPlugin).FullName) != null;
+            Func<Type, bool> func = p => !p.IsAbstract && p.GetInterface(typeof(IForwardProtocolPlugin).FullName) != null;
             //查找插件的地址
             List<Assembly> assList = new List<Assembly>();
             string basePath = AppDomain.CurrentDomain.BaseDirectory;
@@ -203,6 +207,8 @@ namespace TorsaLin.Forward.Core
                 try
                 {
                     Directory.CreateDirectory(basePath + "/" + Path);
+                    Watch.Path = basePath + "/" + Path;
+                    Watch.EnableRaisingEvents = true;
 
                 }
                 catch (Exception ex)
@@ -228,7 +234,9 @@ namespace TorsaLin.Forward.Core
          
             }
             //获取到类型 即IForwardProtocolPlugin 类的数据 转换到字典内
-            FullDictionary<IForwardProtocolPlugin>(ref Plugins, lst);
+            var newPlugins = new ConcurrentDictionary<long, ConcurrentDictionary<double, IForwardProtocolPlugin>>();
+            FullDictionary<IForwardProtocolPlugin>(ref newPlugins, lst);
+            Plugins = newPlugins;
 
             lock (LockLoadDll)
             {
