@@ -126,9 +126,9 @@ namespace TorsaLin.Forward.Core
         /// </summary>
         public void ImmediateCounter()
         {
-            PerformanceValue = (double)_valueCount / (DateTime.Now - _sendStartTime).TotalSeconds;
+            long count = Interlocked.Exchange(ref _valueCount, 0);
+            PerformanceValue = (double)count / (DateTime.Now - _sendStartTime).TotalSeconds;
             _sendStartTime = DateTime.Now;
-            Interlocked.Exchange(ref _valueCount, 0);
             if (PerfmonAction != null)
             {
                 PerfmonAction(this);
