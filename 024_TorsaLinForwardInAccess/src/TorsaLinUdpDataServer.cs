@@ -56,7 +56,8 @@ namespace TorsaLin.Forward.InAccess
         /// </summary>
         public void Stop()
         {
-            udpAsyncServer.Dispose();
+            udpAsyncServer?.Dispose();
+            udpAsyncServer = null;
         }
 
         protected void CycleParse()
