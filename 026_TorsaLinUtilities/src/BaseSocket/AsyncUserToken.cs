@@ -81,7 +81,7 @@ namespace TorsaLin.Utilities.BaseSocket
             }
             catch (Exception ex)
             {
-                LogProvider.Create().Write(EventType.Exception, string.Format("{0},与服务器 {1} 发送数据异常 {2} .", 1001, Handler.RemoteEndPoint, ex.Message));
+                LogProvider.Create().Write(EventType.Exception, string.Format("{0},与服务器 {1} 发送数据异常 {2} .", 1001, RemoteEndPointText(), ex.Message));
                 return false;
             }
             return true;
@@ -123,10 +123,22 @@ namespace TorsaLin.Utilities.BaseSocket
             }
             catch (Exception ex)
             {
-                LogProvider.Create().Write(EventType.Exception, string.Format("{0},与服务器 {1} 发送数据异常 {2} .", 1001, Handler.RemoteEndPoint, ex.Message));
+                LogProvider.Create().Write(EventType.Exception, string.Format("{0},与服务器 {1} 发送数据异常 {2} .", 1001, RemoteEndPointText(), ex.Message));
                 return false;
             }
             return true;
+        }
+
+        private string RemoteEndPointText()
+        {
+            try
+            {
+                return Handler == null ? null : Convert.ToString(Handler.RemoteEndPoint);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
     }
 }
