@@ -39,9 +39,13 @@ namespace TorsaLin.Utilities.BaseSocket
             /// </summary>
             private void Listen(object obj)
             {
-                listener = new HttpListener();
-                listener.Prefixes.Add(_prefixes);
-                listener.Start();
+                lock (this)
+                {
+                    if (!IsRuning) return;
+                    listener = new HttpListener();
+                    listener.Prefixes.Add(_prefixes);
+                    listener.Start();
+                }
                 LogProvider.Create().Write(EventType.Information, string.Format("{0},启动 {1} 监听.",100,_prefixes));
 
                 while (IsRuning)
@@ -98,7 +102,7 @@ namespace TorsaLin.Utilities.BaseSocket
             {
                 if (lockTaken) System.Threading.Monitor.Exit(locker_sk);
             }
-            listener.Stop();
+            if (listener != null) listener.Stop();
         }
     }
 }
