@@ -24,10 +24,15 @@ namespace TorsaLin.Utilities.BaseSocket
         {
             get
             {
+                if (handler == null && !handlerAssigned)
+                {
+                    handler = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                }
                 return handler;
             }
             set
             {
+                handlerAssigned = true;
                 handler = value;
             }
         }
@@ -50,7 +55,12 @@ namespace TorsaLin.Utilities.BaseSocket
         /// <summary>
         /// 客户端套接字，默认为UDP
         /// </summary>
-        private Socket handler = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+        private Socket handler;
+
+        /// <summary>
+        /// 是否已通过Handler属性赋值
+        /// </summary>
+        private bool handlerAssigned;
 
         /// <summary>
         /// 构造函数

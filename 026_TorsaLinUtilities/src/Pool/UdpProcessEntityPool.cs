@@ -61,9 +61,8 @@ namespace TorsaLin.Utilities.Pool
                 {
                     for (int i = 0; i < BufferSize; i++)
                     {
-                        // The endpoint starts as any address with port 0, and the socket is
-                        // neither bound nor connected here.
-                        WaitUdpProcessEntity newItem = new WaitUdpProcessEntity() { ProtocolEntity = new BaseUdpProtocolEntity(), Handler = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp), Point = new IPEndPoint(System.Net.IPAddress.Any, 0) };
+                        // The endpoint starts as any address with port 0.
+                        WaitUdpProcessEntity newItem = new WaitUdpProcessEntity() { ProtocolEntity = new BaseUdpProtocolEntity(), Point = new IPEndPoint(System.Net.IPAddress.Any, 0) };
                         _PoolSize++;
                         poolQueue.Enqueue(newItem);
                     }
@@ -80,7 +79,7 @@ namespace TorsaLin.Utilities.Pool
                         var count = BufferSize - poolQueue.Count; ;
                         for (int i = 0; i < count; i++)
                         {
-                            WaitUdpProcessEntity newItem = new WaitUdpProcessEntity() { ProtocolEntity = new BaseUdpProtocolEntity(), Handler = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp), Point = new IPEndPoint(System.Net.IPAddress.Any, 0) };
+                            WaitUdpProcessEntity newItem = new WaitUdpProcessEntity() { ProtocolEntity = new BaseUdpProtocolEntity(), Point = new IPEndPoint(System.Net.IPAddress.Any, 0) };
                             _PoolSize++;
                             poolQueue.Enqueue(newItem);
                         }
@@ -99,7 +98,7 @@ namespace TorsaLin.Utilities.Pool
                     result = poolQueue.Dequeue();
                 else
                 {
-                    result = new WaitUdpProcessEntity() { ProtocolEntity = new BaseUdpProtocolEntity(), Handler = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp), Point = new IPEndPoint(System.Net.IPAddress.Any, 0) };
+                    result = new WaitUdpProcessEntity() { ProtocolEntity = new BaseUdpProtocolEntity(), Point = new IPEndPoint(System.Net.IPAddress.Any, 0) };
                     _PoolSize++;
                 }
             }
