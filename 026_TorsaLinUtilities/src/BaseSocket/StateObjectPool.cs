@@ -42,7 +42,7 @@ namespace TorsaLin.Utilities.BaseSocket
         {
             get
             {
-                return _poolSize - pools.Count;
+                return pools.Count;
             }
         }
 
