@@ -131,9 +131,7 @@ namespace TorsaLin.Utilities.BaseSocket
 
                 if (!CurrentHandler.ConnectAsync(Connect_Arg))
                 {
-                    //立即操作的反应时间问题，避免线程问题，先放一放
-                    Thread.Sleep(3000);
-                    Connect();
+                    Connect_Arg_Completed(CurrentHandler, Connect_Arg);
                 }
             }
             catch (Exception ex)
@@ -211,7 +209,7 @@ namespace TorsaLin.Utilities.BaseSocket
             catch (Exception ex)
             {
                 //当在接收数据的时候其他操作关掉连接会出现异常
-                LogProvider.Create().Write(EventType.Error, $"{1001},与服务器 {CurrentHandler.RemoteEndPoint} 接收数据异常 {ex.Message} .");
+                LogProvider.Create().Write(EventType.Error, $"{1001},与服务器 {_Point} 接收数据异常 {ex.Message} .");
             }
         }
 
@@ -294,7 +292,7 @@ namespace TorsaLin.Utilities.BaseSocket
                 if (!CurrentHandler.SendAsync(Send_Arg))
                 {
                     SendWaitHander.Set();
-                    return false;
+                    return Send_Arg.SocketError == SocketError.Success;
                 }
                 else SendWaitHander.WaitOne();
             }
@@ -328,7 +326,7 @@ namespace TorsaLin.Utilities.BaseSocket
             var __SocketClientEventArgs = new SocketClientEventArgs()
             {
                 EventMode = EventMode.WriteEvent,
-                Message = e.Buffer,
+                Message = e.BufferList[0].Array,
                 EventError = EventError.Failed
             };
             _SocketClientEventArgs(__SocketClientEventArgs);
