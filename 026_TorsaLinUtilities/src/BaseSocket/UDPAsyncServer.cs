@@ -155,11 +155,11 @@ namespace TorsaLin.Utilities.BaseSocket
         {
             try
             {
-                // A synchronous completion raises no event, so it is handled directly, and that
-                // handling re-posts on the same stack.
-                if (!_listeningSocket.ReceiveFromAsync(socketArgs))
+                // A synchronous completion raises no event, so it is handled directly here, and
+                // the loop posts again without growing the stack.
+                while (!_listeningSocket.ReceiveFromAsync(socketArgs))
                 {
-                    IO_ReceiveComleted(this, socketArgs);
+                    HandleReceived(socketArgs);
                 }
             }
             catch (Exception ex)
@@ -173,6 +173,14 @@ namespace TorsaLin.Utilities.BaseSocket
         //消息接收完毕
         //</summary>
         private void IO_ReceiveComleted(object sender, SocketAsyncEventArgs e)
+        {
+            HandleReceived(e);
+            // Re-posted after every completion, even after an error or an exception. The chain
+            // stops only when StartReceive itself throws, for example once the socket is disposed.
+            StartReceive(e);
+        }
+
+        private void HandleReceived(SocketAsyncEventArgs e)
         {
             try
             {
@@ -188,9 +196,6 @@ namespace TorsaLin.Utilities.BaseSocket
             {
                 LogProvider.Create().Write(EventType.Fail, "UDPServerHelper.BeginRecive（）　方法执行失败。错误：" + ex);
             }
-            // Re-posted after every completion, even after an error or an exception. The chain
-            // stops only when StartReceive itself throws, for example once the socket is disposed.
-            StartReceive(e);
         }
 
         private void ProcessReceive(SocketAsyncEventArgs e)
@@ -232,9 +237,15 @@ namespace TorsaLin.Utilities.BaseSocket
             _isDisposed = true;
             // Only an explicit Dispose touches the socket, because a finalizer must not use other
             // managed objects.
-            if (disposing)
+            if (disposing && _listeningSocket != null)
             {
-                _listeningSocket.Shutdown(SocketShutdown.Both);
+                try
+                {
+                    _listeningSocket.Shutdown(SocketShutdown.Both);
+                }
+                catch (SocketException)
+                {
+                }
                 _listeningSocket.Dispose();
             }
         }
