@@ -174,7 +174,14 @@ namespace TorsaLin.Utilities.BaseSocket
             }
             try
             {
-                listenHandler.Shutdown(SocketShutdown.Both);
+                try
+                {
+                    listenHandler.Shutdown(SocketShutdown.Both);
+                }
+                catch (SocketException)
+                {
+                    // A datagram socket with no connected peer may reject Shutdown; the close below still runs.
+                }
                 // The close runs one second later on a separate thread, so Stop itself returns
                 // without waiting. Closing the socket ends any pending receive.
                 ThreadStart start = () =>
