@@ -62,14 +62,16 @@ namespace TorsaLin.Utilities
         /// </summary>
         public ushort Seq
         {
-            // Wraps after 65535: with _seq at 65535 the increment gives 65536, which is exchanged
-            // for 0, so 0 is returned.
+            // Wraps after 65535: with _seq at 65535 the next value is 0, so 0 is returned.
             get
             {
-                Interlocked.Increment(ref _seq);
-                if (_seq > 65535)
-                    Interlocked.Exchange(ref _seq, 0);
-                return Convert.ToUInt16(_seq);
+                int current, next;
+                do
+                {
+                    current = _seq;
+                    next = current >= 65535 ? 0 : current + 1;
+                } while (Interlocked.CompareExchange(ref _seq, next, current) != current);
+                return Convert.ToUInt16(next);
             }
         }
 
@@ -112,13 +114,19 @@ namespace TorsaLin.Utilities
         {
             // A code that is already present is ignored. Otherwise GetIndexOf supplies the
             // position where the code is inserted.
-            var idx = terminalcode.IndexOf(Terminals);
-            if (idx != -1)
-                return;
-            idx = terminalcode.GetIndexOf(Terminals);
             _wrl.AcquireWriterLock(10000);
-            Terminals.Insert(idx, terminalcode);
-            _wrl.ReleaseWriterLock();
+            try
+            {
+                var idx = terminalcode.IndexOf(Terminals);
+                if (idx != -1)
+                    return;
+                idx = terminalcode.GetIndexOf(Terminals);
+                Terminals.Insert(idx, terminalcode);
+            }
+            finally
+            {
+                _wrl.ReleaseWriterLock();
+            }
         }
 
         /// <summary>
@@ -128,12 +136,18 @@ namespace TorsaLin.Utilities
         public void Remove(UInt32 terminalcode)
         {
             // A code that is not present is ignored.
-            var idx = terminalcode.IndexOf(Terminals);
-            if (idx < 0)
-                return;
             _wrl.AcquireWriterLock(10000);
-            Terminals.RemoveAt(idx);
-            _wrl.ReleaseWriterLock();
+            try
+            {
+                var idx = terminalcode.IndexOf(Terminals);
+                if (idx < 0)
+                    return;
+                Terminals.RemoveAt(idx);
+            }
+            finally
+            {
+                _wrl.ReleaseWriterLock();
+            }
         }
 
         /// <summary>
