@@ -112,7 +112,7 @@ namespace TorsaLin.Utilities
                         else if (System.Text.RegularExpressions.Regex.IsMatch(line, @"^\s*port\s+(\d+\,?)+\s*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                         {
                             string portStr = System.Text.RegularExpressions.Regex.Replace(line, @"(^\s*port\s+)|(\s*$)", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                            var ports = portStr.Split(',');
+                            var ports = portStr.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                             var port = new int[ports.Length];
                             for (int i = 0; i < ports.Length; i++)
                             {
