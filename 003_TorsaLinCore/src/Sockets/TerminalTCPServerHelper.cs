@@ -188,7 +188,14 @@ namespace TorsaLin.Core.Sockets
                         return;
                     }
 
-                    state.ReceiveBuffer.BlockCopy(data, 0, data.Length);
+                    if (data.Length > state.ReceiveBuffer.Count)
+                    {
+                        var own = new StateObject(new TorsaLin.Utilities.DataStructure.MemoryChunk(data, 0, data.Length)) { Handler = state.Handler, Length = state.Length, Point = state.Point };
+                        state.Pool.Push(state);
+                        state = own;
+                    }
+                    else
+                        state.ReceiveBuffer.BlockCopy(data, 0, data.Length);
                 }
                 finally
                 {
@@ -198,7 +205,7 @@ namespace TorsaLin.Core.Sockets
 
                 if (!data.Check())
                 {
-                    state.Pool.Push(state);
+                    if (state.Pool != null) state.Pool.Push(state);
                     LogProvider.Create().Write(EventType.Warning,
                         "校验未通过数据:" + data.ByteArray2HexString());
                     continue;

@@ -63,7 +63,7 @@ namespace TorsaLin.Utilities.DataStructure {
         /// <param name="offset"></param>
         /// <param name="count"></param>
         public void BlockCopy(Byte[] data, Int32 offset, Int32 count) {
-            // These checks cover only the source range. For example, a 10-byte data array with
+            // These checks cover the source range and the chunk's own size. For example, a 10-byte data array with
             // offset 4 allows a count of at most 6.
             Check.ThrowIfNull(data, "data");
             Check.ThrowIfTrue(offset < 0, "offset", "offset必须大于等于0");
@@ -72,6 +72,7 @@ namespace TorsaLin.Utilities.DataStructure {
             // overflow the way offset + count could near Int32.MaxValue. For example, length 12,
             // offset 10 and count 5 give 2 < 5, which throws.
             Check.ThrowIfTrue(data.Length - offset < count, "data.Length-offset必须大于等于count。");
+            Check.ThrowIfTrue(count > _count, "count", "count必须小于等于Count。");
             // Copies into this chunk's own window, starting at _offset in the shared array.
             Buffer.BlockCopy(data, offset, _data, _offset, count);
         }
