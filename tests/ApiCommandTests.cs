@@ -516,7 +516,10 @@ namespace TorsaLin.Tests
 
                 var regist = new TerminalRegistrationEntity { UserFlag = flag, SEQ = 7 };
                 regist.Terminal.AddRange(new[] { 0x0A110201u, 0x0A110202u });
-                send(regist);
+                var frame = ApiFrames.Registry().GetTcpParse(0x0801).Create(regist);
+                stream.Write(frame, 0, 4); // a frame that comes in two reads is put together
+                System.Threading.Thread.Sleep(1000);
+                stream.Write(frame, 4, frame.Length - 4);
                 answer = receive();
                 Assert.Equal(new object[] { (ushort)0x0801, (ushort)7, (byte)0, (ushort)0 }, new object[] { answer.SrcMSGSEQ, answer.SrcSerial, answer.Result, answer.ResponseCode });
                 Assert.Equal(new[] { 0x0A110201u, 0x0A110202u }, TcpClientQueue.Create().GetClient(flag).Terminals);

@@ -228,8 +228,8 @@ namespace TorsaLin.Utilities.Extension
             }
             else if (start != -1 && end == -1)
             {
-                torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Information, string.Format("{0},无效数据 C-{1}", 1002, message.ToHex(0, start + 1)));
-                message.RemoveRange(0, start + 1);
+                torsaLin.Logs.LogProvider.Create().Write(torsaLin.Logs.EventType.Information, string.Format("{0},无效数据 C-{1}", 1002, message.ToHex(0, start)));
+                message.RemoveRange(0, start);
             }
 
             return old == null ? null : old.Decape();
@@ -250,7 +250,7 @@ namespace TorsaLin.Utilities.Extension
                 if (message[i] == 0x68) {
                     start = i;
                     end = -1;
-                } else if (message[i] == 0x16) {
+                } else if (start != -1 && message[i] == 0x16) {
                     end = i;
                     break;
                 }
