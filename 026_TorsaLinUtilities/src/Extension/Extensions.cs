@@ -171,7 +171,7 @@ namespace TorsaLin.Utilities.Extension
         {
             if (charX > '9')
             {
-                return charX - 65 + 10;
+                return char.ToUpperInvariant(charX) - 65 + 10;
             }
             else
             {
