@@ -42,7 +42,7 @@ namespace TorsaLin.Utilities.Extension
             }
             else
             {
-                return string.Join(":", bcdBytes.Skip(3).Take(20));
+                return string.Join(":", bcdBytes.Take(3).Select(p => p.ToString("X2")));
             }
         }
 
@@ -58,7 +58,7 @@ namespace TorsaLin.Utilities.Extension
             {
                 return new DateTime(2000+ParseReadHelper.ConvertBCDToInt(bcdBytes[0]), ParseReadHelper.ConvertBCDToInt(bcdBytes[1]), ParseReadHelper.ConvertBCDToInt(bcdBytes[2])        
                            , ParseReadHelper.ConvertBCDToInt(bcdBytes[3]), ParseReadHelper.ConvertBCDToInt(bcdBytes[4]), ParseReadHelper.ConvertBCDToInt(bcdBytes[5])
-                           , ParseReadHelper.ConvertBCDToInt(bcdBytes[6]));
+                           , ParseReadHelper.ConvertBCDToInt(bcdBytes[6]) * 10);
             }
             else throw new NotSupportedException("只能处6字节,与7字节的DBC码时间");
         }
