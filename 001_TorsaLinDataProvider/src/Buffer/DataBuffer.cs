@@ -933,7 +933,7 @@ namespace TorsaLin.DataProvider.Buffer
                     low = mid + 1;
             }
 
-            return -1;
+            return low;
         }
         #endregion
 

@@ -67,7 +67,7 @@ namespace TorsaLin.Utilities.Extension
                 else
                     left = middle + 1;
             }
-            return -1;
+            return left;
         }
 
         #region  float类型转换为十六进制

@@ -133,7 +133,7 @@ namespace TorsaLin.Utilities.Queue
                     start = mid + 1;
 
             }
-            return -1;
+            return start;
         }
     }
 }
