@@ -55,7 +55,10 @@ namespace TorsaLin.Utilities.Queue
         public ClientEntity GetClient(string clientid)
         {
             ClientEntity client;
-            dics.TryGetValue(clientid, out client);
+            lock (_asyncUserTokenList)
+            {
+                dics.TryGetValue(clientid, out client);
+            }
             return client;
         }
         /// <summary>
@@ -63,7 +66,10 @@ namespace TorsaLin.Utilities.Queue
         /// </summary>
         public List<ClientEntity> GetTcpClients()
         {
-            return dics.Values.ToList();
+            lock (_asyncUserTokenList)
+            {
+                return dics.Values.ToList();
+            }
         }
         /// <summary>
         /// 移除指定等待线程
