@@ -59,10 +59,11 @@ namespace TorsaLin.Utilities.Queue
         /// </summary>
         public AsyncUserToken GetConnection(int ConnectID)
         {
-            rwl.AcquireReaderLock(10000);
+            wrl.AcquireReaderLock(10000);
             int Index = IndexOf(ConnectID, AsyncUserTokenList);
-            rwl.ReleaseReaderLock();
-            return Index == -1 ? null : AsyncUserTokenList[Index];
+            AsyncUserToken Token = Index == -1 ? null : AsyncUserTokenList[Index];
+            wrl.ReleaseReaderLock();
+            return Token;
         }
 
         /// <summary>
@@ -130,7 +131,7 @@ namespace TorsaLin.Utilities.Queue
                     start = mid + 1;
 
             }
-            return -1;
+            return start;
         }
     }
 }
