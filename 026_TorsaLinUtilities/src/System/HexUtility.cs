@@ -39,6 +39,11 @@ namespace System
                 else
                 {
                     compareIndex = 0;
+                    if (sourceByteArray[i] == oldValue[0])
+                    {
+                        start = i;
+                        compareIndex = 1;
+                    }
                 }
                 if (start != -1 && end != -1)
                 {
@@ -60,7 +65,7 @@ namespace System
             }
 
             byte[] rArray = null;
-            if (cloneIndex != 0)
+            if (cloneIndex != 0 || sourceByteArray.Length != 0)
             {
                 rArray = new byte[cloneIndex];
                 Buffer.BlockCopy(cloneArray, 0, rArray, 0, rArray.Length);
@@ -200,7 +205,7 @@ namespace System
                 }
                 else
                 {
-                    compareIndex = 0;
+                    compareIndex = cache == oldValue[0] ? 1 : 0;
                 }
             }
 
