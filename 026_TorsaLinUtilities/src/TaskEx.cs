@@ -12,15 +12,17 @@ namespace TorsaLin.Utilities
             this.StartMethod = action;
         }
 
-        public TaskEx(Action<object> action, object state) : base(action, state) { }
+        public TaskEx(Action<object> action, object state) : base(action, state) { this.StartMethod = () => action(state); }
 
         public TaskEx(Action action, CancellationTokenSource cancellationToken) : base(action, cancellationToken.Token)
         {
+            this.StartMethod = action;
             this.CanToKen = cancellationToken;
         }
 
         public TaskEx(Action<object> action, object state, CancellationTokenSource cancellationToken) : base(action, state, cancellationToken.Token)
         {
+            this.StartMethod = () => action(state);
             this.CanToKen = cancellationToken;
         }
 
