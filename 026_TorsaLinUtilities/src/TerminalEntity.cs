@@ -132,9 +132,10 @@ namespace TorsaLin.Utilities
         {
             get
             {
-                System.Threading.Interlocked.Increment(ref _seq);
-                if (_seq > 15) System.Threading.Interlocked.Exchange(ref _seq, 1);
-                return (byte)_seq;
+                int oldSeq, newSeq;
+                do { oldSeq = _seq; newSeq = oldSeq >= 15 ? 1 : oldSeq + 1; }
+                while (System.Threading.Interlocked.CompareExchange(ref _seq, newSeq, oldSeq) != oldSeq);
+                return (byte)newSeq;
             }
         }
 
