@@ -69,11 +69,13 @@ namespace TorsaLin.Utilities
         {
             TaskEx task = new TaskEx(this.DoWork) { ThreadName = "ThreadManager管理线程", StartTime = System.DateTime.Now, AutoReRun = true };
             task.Start();
-            tasks.Add(task);
+            this.Add(task);
         }
 
         protected void DoWork()
         {
+            while (true)
+            {
             TaskEx tt;
             List<TaskEx> restarted = new List<TaskEx>();
             lock (tasks)
@@ -112,11 +114,15 @@ namespace TorsaLin.Utilities
                 }
             }
             Thread.Sleep(1000 * 60 * 3);
+            }
         }
 
         public void Add(TaskEx task)
         {
-            tasks.Add(task);
+            lock (tasks)
+            {
+                tasks.Add(task);
+            }
         }
 
     }
